@@ -97,7 +97,7 @@ public class AchievementItemDrawer : MonoBehaviour
                         {
                             FXManager.instance.AddValuesWithAnimation(
                                 ValuesType.EXP, cachedClaimProperties.reward.exp, expRewardGroup.position, 0.7f);
-                        }, t: 0.15f);
+                        }, timeDelay: 0.15f);
                 }
 
                 if (cachedClaimProperties.reward.coins > 0)
@@ -107,7 +107,7 @@ public class AchievementItemDrawer : MonoBehaviour
                         {
                             FXManager.instance.AddValuesWithAnimation(
                                 ValuesType.COINS, cachedClaimProperties.reward.coins, coinsRewardGroup.position, 0.7f);
-                        }, t: 0.3f);
+                        }, timeDelay: 0.3f);
                 }
 
                 if (cachedClaimProperties.reward.gems > 0)
@@ -117,7 +117,7 @@ public class AchievementItemDrawer : MonoBehaviour
                         {
                             FXManager.instance.AddValuesWithAnimation(
                                 ValuesType.GEMS, cachedClaimProperties.reward.gems, gemsRewardGroup.position, 0.7f);
-                        }, t: 0.45f);
+                        }, timeDelay: 0.45f);
                 }
 
                 // The manager is told only after the star flight ends, so a claim is not handled

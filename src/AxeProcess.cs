@@ -267,7 +267,7 @@ public class AxeProcess : MonoBehaviour, IProcessController
     {
         if (shortLogStock.GetAmount(WoodType.ALL) > 0)
         {
-            ItemOperationsResult result = shortLogStock.Pick(1, new WoodTypedItemPickArgs(WoodType.RANDOM, true), out stockPickResult);
+            ItemPickResult result = shortLogStock.Pick(1, new WoodTypedItemPickArgs(WoodType.RANDOM, true), out stockPickResult);
             if (result.success)
             {
                 return new ProcessStartResult(ProcessStartResultType.success);

@@ -680,7 +680,7 @@ public class CoalProcessController : MonoBehaviour, IProcessController
     /// </summary>
     public void CollectCombustion()
     {
-        coalStock.Put(outputCoalCount);
+        coalStock.Put(outputCoalCount, null);
         FXManager.instance.AddValuesWithAnimationScreenSpace(ValuesType.EXP, GameData.instance.GetIndustrialProcess(GetProcessType()).expAmountOnComplete, new Vector2(.5f,.5f));
 
         state = CoalProcessState.blocked;

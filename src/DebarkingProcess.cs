@@ -133,6 +133,7 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
         resourcesLackInfo.Add(new ResourceLackInfo { itemType = ItemType.LOG, targetAmount = 1, currentAmount = logStock.GetAmount(WoodType.ALL) });
 
         Game.instance.SetCurrentProcess(this);
+        SwipeInput.instance.onSwipe += OnSwipe;
         InitializeDrawer();
     }
 
@@ -618,6 +619,11 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
                 DOTween.To(() => progress, x => progress = x, progress + 0.05f, 1f);
             }
         }
+    }
+
+    private void OnDestroy()
+    {
+        SwipeInput.instance.onSwipe -= OnSwipe;
     }
 
     private void OnDrawGizmos()

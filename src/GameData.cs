@@ -230,7 +230,7 @@ public class GameData : SerializedMonoBehaviour
                     // reaches requiredLevel 1 or more.
                     if (SkillManager.GetExpLevel() >= processes[i].requiredLevel)
                     {
-                        unlockState = ProcessUnlockState.able_to_unlock;
+                        processes[i].unlockState = ProcessUnlockState.able_to_unlock;
                     }
                 }
             }
@@ -448,7 +448,7 @@ public class GameData : SerializedMonoBehaviour
     [IngameDebugConsole.ConsoleMethod("addv", "Adds values")]
     public static void AddValues(string valueType, int count)
     {
-        FXManager.instance.AddValuesWithAnimationScreenSpace((ValuesType)Enum.Parse(typeof(ValuesType), valueType, true), count, FXManager.ScreenPercentToWorld(new Vector2(0.2f, 0.2f)));
+        FXManager.instance.AddValuesWithAnimationScreenSpace((ValuesType)Enum.Parse(typeof(ValuesType), valueType, true), count, new Vector2(0.2f, 0.2f));
     }
 }
 

@@ -255,7 +255,7 @@ public class NavigationButtonsController : MonoBehaviour
     {
         if (show)
         {
-            DOTween.To(() => 0, (x) =>
+            DOTween.To(() => 0f, (x) =>
             {
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
@@ -263,7 +263,7 @@ public class NavigationButtonsController : MonoBehaviour
         }
         else
         {
-            DOTween.To(() => 1, (x) =>
+            DOTween.To(() => 1f, (x) =>
             {
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);

@@ -159,7 +159,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
         {
             if (holdButtonSign == 1)
             {
-                if (addItemButton.state == UIButtonState.normal || addItemButton.state == UIButtonState.hovered)
+                if (addItemButton.state == UIButtonState.none || addItemButton.state == UIButtonState.hovered)
                 {
                     isHoldingCountButton = false;
                     hasStartedWrap = false;
@@ -168,7 +168,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
             }
             else
             {
-                if (removeItemButton.state == UIButtonState.normal || removeItemButton.state == UIButtonState.hovered)
+                if (removeItemButton.state == UIButtonState.none || removeItemButton.state == UIButtonState.hovered)
                 {
                     isHoldingCountButton = false;
                     hasStartedWrap = false;

@@ -40,7 +40,7 @@ public class SimpleItemStock : IItemStock {
         onStockChangedEvent -= e;
     }
 
-    public int GetAmount(object args)
+    public int GetAmount(object args = null)
     {
         return count;
     }

@@ -45,7 +45,7 @@ public class StorageTab : UITab
 
         // Endless 5 s loop. The value rises and falls in a triangle, peaking at 1 at x = 0.5 (x =
         // 0.25 or 0.75 gives 0.5). OutExpo puts most of the rise early.
-        fullFilledAnimTween = DOTween.To(() => 0, (x) =>
+        fullFilledAnimTween = DOTween.To(() => 0f, (x) =>
         {
             fullFilledAnimTweenValue = Mathf.Clamp01(1f - 2f*Mathf.Abs(x-.5f));
         }, 1, 5).SetEase(Ease.OutExpo).SetLoops(-1);

@@ -39,7 +39,7 @@ public class UITab : MonoBehaviour, IUITab
     {
         cachedCamera = Game.instance.currentProcess.GetMiscellaneous().camera;
         
-        tween = DOTween.To(() => 0, (x) =>
+        tween = DOTween.To(() => 0f, (x) =>
         {
             rootRect.offsetMin = Vector2.Lerp(new Vector2(direction * tabsHiddenOffsetMin.x, tabsHiddenOffsetMin.y), new Vector2(direction * tabsShownOffsetMin.x, tabsShownOffsetMin.y), x);
             rootRect.offsetMax = Vector2.Lerp(new Vector2(direction * tabsHiddenOffsetMax.x, tabsHiddenOffsetMax.y), new Vector2(direction * tabsShownOffsetMax.x, tabsShownOffsetMax.y), x);
@@ -72,7 +72,7 @@ public class UITab : MonoBehaviour, IUITab
         
         activationObject.SetActive(true);
         Debug.Log("ACTIVATWE " + gameObject.name);
-        DOTween.To(() => 1, (x) =>
+        DOTween.To(() => 1f, (x) =>
         {
             
             rootRect.offsetMin = Vector2.Lerp(new Vector2(direction * tabsHiddenOffsetMin.x, tabsHiddenOffsetMin.y), new Vector2(direction * tabsShownOffsetMin.x, tabsShownOffsetMin.y), x);

@@ -80,7 +80,7 @@ public class WoodTypedStock<T> : IItemStock where T : WoodTypedItem, new()
         /// <summary>
         /// args is a boxed WoodType, and null means ALL. A species with no entry counts as 0.
         /// </summary>
-        public int GetAmount(object args)
+        public int GetAmount(object args = null)
         {
             WoodType woodType;
             if(args == null)

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the behaviours that SinglentonMonoBehaviour registers with UnitySinglenton.
+/// </summary>
+public interface ISinglentonMonoBehaviour
+{
+}
