@@ -86,14 +86,20 @@ public static class Program
                     Tap(Find(line.Substring(4).Trim()));
                     break;
                 case "down":
-                    Mouse(P(w[1], w[2]), true);
+                    Mouse(P(w[1], w[2]), true, w.Length > 3 ? int.Parse(w[3]) : 0);
                     break;
                 case "move":
                     EngineDriver.SetMousePosition(P(w[1], w[2]));
                     EngineDriver.RunFrame();
                     break;
                 case "up":
-                    Mouse(P(w[1], w[2]), false);
+                    Mouse(P(w[1], w[2]), false, w.Length > 3 ? int.Parse(w[3]) : 0);
+                    break;
+                case "press":
+                    Press(Find(line.Substring(6).Trim()));
+                    break;
+                case "release":
+                    Release(Find(line.Substring(8).Trim()));
                     break;
                 case "swipe":
                     Swipe(P(w[1], w[2]), P(w[3], w[4]), int.Parse(w[5]));
@@ -141,10 +147,10 @@ public static class Program
         return Math.Round(f).ToString(CultureInfo.InvariantCulture);
     }
 
-    static void Mouse(Vector2 p, bool held)
+    static void Mouse(Vector2 p, bool held, int button = 0)
     {
         EngineDriver.SetMousePosition(p);
-        EngineDriver.SetMouseButton(0, held);
+        EngineDriver.SetMouseButton(button, held);
         EngineDriver.RunFrame();
     }
 
@@ -172,10 +178,24 @@ public static class Program
             Mouse(p, false);
             return;
         }
+        Press(go);
+        Release(go);
+    }
+
+    /// <summary>Pointer enter and down on a UI object, then a frame; the press is held until release.</summary>
+    static void Press(GameObject go)
+    {
+        Vector2 p = ScreenPoint(go);
         EngineDriver.SetMousePosition(p);
         EngineDriver.SendPointer(go, PointerEventKind.Enter, p);
         EngineDriver.SendPointer(go, PointerEventKind.Down, p);
         EngineDriver.RunFrame();
+    }
+
+    /// <summary>Pointer up and click on a UI object, then a frame.</summary>
+    static void Release(GameObject go)
+    {
+        Vector2 p = ScreenPoint(go);
         EngineDriver.SendPointer(go, PointerEventKind.Up, p);
         EngineDriver.SendPointer(go, PointerEventKind.Click, p);
         EngineDriver.RunFrame();

@@ -30,6 +30,7 @@ public class AchievementPopup : MonoBehaviour
     public void Show(AchievementPopupArgs args)
     {
         if (OnStartShow != null) OnStartShow();
+        isShowing = true;
 
         headerText.text = args.header;
         // maxValue of zero gives a division by zero in float, so the bar gets infinity or NaN.
