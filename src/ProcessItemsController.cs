@@ -111,7 +111,7 @@ public class ProcessItemsController : SerializedMonoBehaviour
 
     /// <summary>
     /// Taking an item out of an output stock frees room. A stream that is still full pins its bar
-    /// at 1, otherwise it is set running again.
+    /// at 1, otherwise it is set running again once it holds or can take its input.
     /// </summary>
     void HandleItemPick(StockChangedEvent e)
     {
@@ -131,7 +131,7 @@ public class ProcessItemsController : SerializedMonoBehaviour
                         stockProgress[targetStream.processType] = 1f;
                         storageTab.RefreshProgressBarInstant(targetStream.processType, 1f);
                     }
-                    else
+                    else if (targetStream.withdrawedInput || targetStream.productionHandler.IsReadyToProduce(targetStream.productionInput))
                         targetStream.isRunning = true; 
                 }
 

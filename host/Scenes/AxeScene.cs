@@ -2,15 +2,17 @@ using UnityEngine;
 
 /// <summary>
 /// The CUT_SHORT_LOG scene (chopping). A short log stands upright at the origin as a ring of eight
-/// billets, each facing outward (its up), at 22.5° + 45°·i about Y (0° is +Z, 90° is +X). The axe
-/// strikes from the camera side: the billet whose up points at -Z (180°) is where the split
-/// starts. rotationSpeed 180 turns the log 45° per 180 px of horizontal drag. The camera looks
-/// down at the ring from the front; billets are picked on their own layer.
+/// billets (radius 1), each facing outward (its up), at 22.5° + 45°·i about Y (0° is +Z, 90° is
+/// +X). The axe strikes from the camera side: the billet whose up points at -Z (180°, within 10°)
+/// is where the split starts. rotationSpeed 180 turns the log 45° per 180 px of horizontal drag
+/// (right is +). The camera looks down at the ring from the front; billets are picked on their
+/// own layer. A billet at ring angle 0, 45 .. 315° is at screen (360, 707), (464, 687),
+/// (520, 635), (484, 573), (360, 543), (236, 573), (200, 635), (256, 687).
 /// </summary>
 public static class AxeScene
 {
     const int BilletsCount = 8;
-    const float RingRadius = 0.6f;
+    const float RingRadius = 1f;
 
     public static void Build()
     {
@@ -63,8 +65,8 @@ public static class AxeScene
                 GameObject billet = Kit.Obj("Billet" + i, groupRoot, new Vector3((float)System.Math.Sin(rad) * RingRadius, 0f, (float)System.Math.Cos(rad) * RingRadius));
                 // Pitching 90° turns up to +Z; the yaw then points it outward at angle.
                 billet.transform.localRotation = Quaternion.Euler(90f, angle, 0f);
-                // The collider box is world-aligned: 0.4 across, 1 tall.
-                billet.transform.localScale = new Vector3(0.4f, 1f, 0.4f);
+                // The collider box is world-aligned: 0.6 across, 1 tall.
+                billet.transform.localScale = new Vector3(0.6f, 1f, 0.6f);
                 ProcessScenes.AddCollider(billet, ProcessScenes.BilletLayer);
                 Kit.Add<MeshRenderer>(billet);
                 log.billets[i] = new Billet() { transform = billet.transform, index = i, angle = angle };

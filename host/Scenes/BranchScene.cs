@@ -2,9 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// The CUT_BRANCHED_LOG scene (branch cutting). The claw delivers a branched log to the delivery
-/// anchor, where it lies along world X from x = -2.5 to 2.5 at y = z = 0 and turns about its axis;
-/// the camera looks at it along +Z from z = -10. Branches stick out on the Branch layer; the cut
-/// line is drawn on the camera plane just in front of the log.
+/// anchor in 1 s (twice the 0.5 s deliver clip), where it lies along world X from x = -2.5 to 2.5
+/// at y = z = 0 and turns about its axis at 45° per second; the camera looks at it along +Z from
+/// z = -10, so the log spans screen x 83..637 at y 640 and one world unit is about 111 px.
+/// Branches (0.4 boxes on the Branch layer, radius 0.6) sit on rings at x = -1.75..1.5, 0.25
+/// apart; a stroke that crosses one at 10 px or more per frame cuts it (damage 2, health 2), up to
+/// four per stroke. The cut line is drawn on the camera plane between the camera and the log.
 /// </summary>
 public static class BranchScene
 {
@@ -17,7 +20,7 @@ public static class BranchScene
 
         // Prefabs: the log and its branch; OAK and BIRCH have entries (PINE, MAPLE and HEVEA use OAK's).
         BranchedLog logPrefab = MakeLogPrefab();
-        Branch[] branchPrefabs = new Branch[] { MakeBranchPrefab("Branch", 0.5f) };
+        Branch[] branchPrefabs = new Branch[] { MakeBranchPrefab("Branch", 0.4f) };
 
         GameObject root = Kit.Obj("BranchProcess");
 
@@ -34,7 +37,6 @@ public static class BranchScene
             GenerationData(WoodType.OAK, logPrefab, branchPrefabs),
             GenerationData(WoodType.BIRCH, logPrefab, branchPrefabs)
         };
-        generator.initialLogGenerationSettings = new BranchedLogSettings() { woodType = WoodType.NONE, branchesCount = 0, spawnAnchor = null };
 
         // Log stream: the claw takes the log from the spawn anchor to the delivery anchor.
         LogStreamController stream = Kit.Add<LogStreamController>("LogStream", root.transform);
@@ -51,6 +53,8 @@ public static class BranchScene
         stream.frontLogRotator = Anchor("FrontLogRotator", stream.transform, new Vector3(LogLength * 0.5f + 0.3f, 0f, 0f), alongX);
         stream.backLogRotator = Anchor("BackLogRotator", stream.transform, new Vector3(-LogLength * 0.5f - 0.3f, 0f, 0f), alongX);
         stream.logDeliverClip = ProcessScenes.Clip(0.5f);
+        // A request with default settings uses the generator's own settings and anchor.
+        generator.initialLogGenerationSettings = new BranchedLogSettings() { woodType = WoodType.NONE, branchesCount = 0, spawnAnchor = stream.logSpawnAnchor };
         stream.waterStreamArea = MakeForceArea("WaterStream", root.transform, new Vector3(0f, -4f, 2f), new Vector3(-5f, 0f, 0f));
 
         // Cutter.

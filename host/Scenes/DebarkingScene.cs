@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The DEBARKING scene. Handle 0 carries the log along X through the blades at the origin, over
-/// four points (x = -5, -2, 3, 5: key points 0, 0.3, 0.8, 1); handle 1 moves in the middle
+/// four points (x = -3, -1, 2, 3: key points 0, 1/3, 5/6, 1); handle 1 moves in the middle
 /// segment. The ring under the log shows the turning point and the hit zone. The point turns at a
 /// constant 180°/s, a lap of 2 s, so it is in the zone every 2 s after the start, for ±0.3 s at
 /// first (hit angle 90 plus 10 either side) down to ±0.22 s at full speed (hit angle 60).
@@ -11,15 +11,15 @@ public static class DebarkingScene
 {
     public static void Build()
     {
-        Camera camera = ProcessScenes.MakeCamera("DebarkingCamera", new Vector3(0f, 3f, -8f), new Vector3(15f, 0f, 0f));
+        Camera camera = ProcessScenes.MakeCamera("DebarkingCamera", new Vector3(0f, 2f, -11f), new Vector3(10f, 0f, 0f));
 
         DebarkingLog logPrefab = Kit.Prefab("DebarkingLog", go =>
         {
             go.transform.localScale = new Vector3(1f, 1f, 1f);
             DebarkingLog log = Kit.Add<DebarkingLog>(go);
             log.maskController = Kit.Add<OnePlaneCuttingController>(go);
-            GameObject body = Kit.Obj("LogBody", go.transform, new Vector3(2.5f, 0f, 0f));
-            body.transform.localScale = new Vector3(5f, 0.8f, 0.8f);
+            GameObject body = Kit.Obj("LogBody", go.transform, new Vector3(1.5f, 0f, 0f));
+            body.transform.localScale = new Vector3(3f, 0.6f, 0.6f);
             Kit.Add<MeshRenderer>(body);
         }).GetComponent<DebarkingLog>();
 
@@ -27,15 +27,15 @@ public static class DebarkingScene
 
         Transform[] handle0Points = new Transform[]
         {
-            Kit.Obj("Handle0Point0", root.transform, new Vector3(-5f, 0f, 0f)).transform,
-            Kit.Obj("Handle0Point1", root.transform, new Vector3(-2f, 0f, 0f)).transform,
-            Kit.Obj("Handle0Point2", root.transform, new Vector3(3f, 0f, 0f)).transform,
-            Kit.Obj("Handle0Point3", root.transform, new Vector3(5f, 0f, 0f)).transform
+            Kit.Obj("Handle0Point0", root.transform, new Vector3(-3f, 0f, 0f)).transform,
+            Kit.Obj("Handle0Point1", root.transform, new Vector3(-1f, 0f, 0f)).transform,
+            Kit.Obj("Handle0Point2", root.transform, new Vector3(2f, 0f, 0f)).transform,
+            Kit.Obj("Handle0Point3", root.transform, new Vector3(3f, 0f, 0f)).transform
         };
         Transform[] handle1Points = new Transform[]
         {
-            Kit.Obj("Handle1Point0", root.transform, new Vector3(0.5f, 0f, 0f)).transform,
-            Kit.Obj("Handle1Point1", root.transform, new Vector3(5.5f, 0f, 0f)).transform
+            Kit.Obj("Handle1Point0", root.transform, new Vector3(0.3f, 0f, 0f)).transform,
+            Kit.Obj("Handle1Point1", root.transform, new Vector3(3.3f, 0f, 0f)).transform
         };
         GameObject handle0 = Kit.Obj("Handle0", root.transform, handle0Points[0].position);
         GameObject handle1 = Kit.Obj("Handle1", root.transform, handle1Points[0].position);

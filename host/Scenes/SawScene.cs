@@ -2,9 +2,10 @@ using UnityEngine;
 
 /// <summary>
 /// The CUT_LOG scene (sawing). The saw stands at the spawn anchor (the origin); a log of five
-/// pieces slides in along +X and is dragged one segment (0.5) forward to the cut point. A drag of
-/// 180 px to the right (a quarter of the screen width) moves it one segment; a release within
-/// 36 px of that cuts.
+/// pieces slides in along +X (0.8 s) and is dragged one segment (0.5) forward to the cut point. A
+/// drag of 180 px to the right (a quarter of the screen width) moves it one segment; a release
+/// within 36 px of that cuts, and the piece drops 3.55 s later. A miss leaves the log where it was
+/// released, and the next drag goes on from there.
 /// </summary>
 public static class SawScene
 {

@@ -93,9 +93,18 @@ namespace UnityEngine
             string where = string.Empty;
             if (e.StackTrace != null)
             {
+                // The first frame of the game's own code tells more than the engine's own frames.
                 string[] lines = e.StackTrace.Split('\n');
-                if (lines.Length > 0)
-                    where = " " + lines[0].Trim();
+                where = " " + lines[0].Trim();
+                foreach (string line in lines)
+                {
+                    string l = line.Trim();
+                    if (!l.StartsWith("at UnityEngine.") && !l.StartsWith("at DG.") && !l.StartsWith("at System."))
+                    {
+                        where = " " + l;
+                        break;
+                    }
+                }
             }
             Write("Error: ", e.GetType().Name + ": " + e.Message + where);
         }
