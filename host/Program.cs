@@ -34,6 +34,7 @@ public static class Program
             }));
         }
         EngineDriver.LoadFirstScene(ProcessType.CUT_BRANCHED_LOG.ToString());
+        EngineDriver.RunFrame();
 
         Thread reader = new Thread(() =>
         {

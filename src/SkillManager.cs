@@ -50,15 +50,12 @@ public class SkillManager : SerializedMonoBehaviour
 
     /// <summary>
     /// Runs after the dialog closes, so exp that also covers the following level raises another
-    /// notice. This advances currentSkillLevel without writing GameData.ExpLevel.
+    /// notice. The level itself advances when that notice's dialog applies it.
     /// </summary>
     public void CheckForLevelUp()
     {
         if (GameData.Exp >= currentSkillLevel.endExpValue)
         {
-            int eLevel = currentSkillLevel.targetLevel;
-            eLevel = Mathf.Clamp(eLevel, 1, skillLevels.Length + 1);
-            currentSkillLevel = skillLevels[eLevel - 1];
             InGameNotificationManager.instance.Create<NSkillRise>(new NSkillRise(SkillManager.instance.currentSkillLevel));
         }
     }

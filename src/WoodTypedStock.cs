@@ -157,10 +157,8 @@ public class WoodTypedStock<T> : IItemStock where T : WoodTypedItem, new()
                 int orig = item.amount;
                 if (orig >= amount)
                 {
-                    // The event fires before the amount drops, so a handler reading this stock
-                    // sees the old amount.
-                    SendChangedEvent(capacity, capacity - amount);
                     item.amount -= amount;
+                    SendChangedEvent(capacity, capacity - amount);
                     // Success reports the amount held before the pick, not the amount taken:
                     // holding 9, picking 4 returns 9.
                     return new ItemPickResult(true, orig);

@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
+
+// Host-process tests mostly wait on the game's wall-clock pace, so more run at once than there are cores.
+[assembly: Xunit.CollectionBehavior(MaxParallelThreads = 6)]
 
 /// <summary>
 /// Runs the host program as its own process: typed commands on stdin, the whole output back once it
@@ -63,6 +67,18 @@ public sealed class HostRun
                 Directory.Delete(run.DataPath, true);
         }
         return run;
+    }
+
+    /// <summary>The output's lines.</summary>
+    public string[] Lines()
+    {
+        return Output.Split('\n');
+    }
+
+    /// <summary>How many output lines equal the given line.</summary>
+    public int Count(string line)
+    {
+        return Lines().Count(l => l == line);
     }
 
     /// <summary>Every `show` block in the output, in order.</summary>
@@ -151,9 +167,10 @@ public sealed class ShowBlock
         return stocks[item][wood];
     }
 
-    /// <summary>The text of the first shown object whose path ends with the given name, or null.</summary>
-    public string Text(string name)
+    /// <summary>The texts of every shown object whose path ends with the given name, in screen order.</summary>
+    public List<string> Texts(string name)
     {
+        List<string> texts = new List<string>();
         foreach (string line in Screen)
         {
             int colon = line.IndexOf(": ", StringComparison.Ordinal);
@@ -161,8 +178,20 @@ public sealed class ShowBlock
                 continue;
             string path = line.Substring(0, colon);
             if (path == name || path.EndsWith("/" + name, StringComparison.Ordinal))
-                return line.Substring(colon + 2);
+                texts.Add(line.Substring(colon + 2));
         }
-        return null;
+        return texts;
+    }
+
+    /// <summary>Index of the first screen line that contains the given part, or -1.</summary>
+    public int Line(string part)
+    {
+        return Screen.FindIndex(l => l.Contains(part));
+    }
+
+    /// <summary>The text of the first shown object whose path ends with the given name, or null.</summary>
+    public string Text(string name)
+    {
+        return Texts(name).FirstOrDefault();
     }
 }
