@@ -2,9 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The automated streams' cycle is tested through the host: HostRuleTests.ProductionStreamRuleTests.
 [Collection("InProcess")]
-public class ProductionStreamTests
+public class TimeSpanRulesTests
 {
     [Fact]
     public void TimeSpanStruct_ConvertsToSpanAndTicks_ProgressIsElapsedShareOfSpan()
