@@ -108,6 +108,16 @@ public class TradeRuleTests
         Assert.Equal((null, null, "Go"), (drawn.Text("NodeCUT_LOG/LevelRequired"), drawn.Text("TreeUnlockPrice"), drawn.Text("GoToProcessButton/Label")));
         Assert.Equal("LVL 3", drawn.Text("NodeCUT_SHORT_LOG/LevelRequired"));
     }
+
+    [Fact]
+    public void ProcessUnlock_LevelReachedInASave_LoadsAsAbleToUnlock()
+    {
+        HostRun first = HostRun.Run("wait 0.1\ntap SkillRiseButton\nwait 1.2\ntap SkillRiseCloseButton\nwait 0.2", keep: true);
+        HostRun second = HostRun.Run("wait 0.1\ntap SwitchButton\nwait 0.4\nshow", first.DataPath);
+        ShowBlock tree = second.Show();
+        Assert.Equal(2, tree.Level);
+        Assert.Equal((null, "LVL 3"), (tree.Text("NodeCUT_LOG/LevelRequired"), tree.Text("NodeCUT_SHORT_LOG/LevelRequired")));
+    }
 }
 
 public class ConsoleRuleTests
