@@ -42,9 +42,9 @@ namespace Firebase.Analytics
         }
 
         /// <summary>
-        /// The events logged so far, oldest first (the stand-in's own, for the host and tests).
+        /// The events logged so far, oldest first (the stand-in's own).
         /// </summary>
-        public static IReadOnlyList<string> LoggedEvents
+        internal static IReadOnlyList<string> LoggedEvents
         {
             get
             {
