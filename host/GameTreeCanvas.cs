@@ -14,12 +14,7 @@ public static partial class GameTree
 {
     static readonly string[] TabNames = { "Craft", "Storage", "Process", "Sell", "Main" };
 
-    static ProcessTab processTab;
-    static StorageTab storageTab;
-    static SellTab sellTab;
-    static CraftTab craftTab;
     static CanvasContentController content;
-    static ProcessTab.ValuesDrawer coinsDrawer, gemsDrawer, expDrawer, expLevelDrawer;
 
     static void BuildCanvas()
     {
@@ -32,17 +27,13 @@ public static partial class GameTree
 
         UITabsController tabs = Kit.Add<UITabsController>(Panel("Tabs", canvasRect).gameObject);
         GameObject[] holders = new GameObject[5];
-        craftTab = BuildCraftTab(tabs.transform, out holders[0]);
-        storageTab = BuildStorageTab(tabs.transform, out holders[1]);
-        processTab = BuildProcessTab(tabs.transform, out holders[2]);
-        sellTab = BuildSellTab(tabs.transform, out holders[3]);
+        tabs.craftTab = BuildCraftTab(tabs.transform, out holders[0]);
+        tabs.storageTab = BuildStorageTab(tabs.transform, out holders[1]);
+        tabs.processTab = BuildProcessTab(tabs.transform, out holders[2]);
+        tabs.sellTab = BuildSellTab(tabs.transform, out holders[3]);
         holders[4] = BuildMainTab(tabs.transform);
         tabs.tabsHolders = holders;
-        tabs.craftTab = craftTab;
-        tabs.storageTab = storageTab;
-        tabs.processTab = processTab;
-        tabs.sellTab = sellTab;
-        processItemsController.storageTab = storageTab;
+        processItemsController.storageTab = tabs.storageTab;
 
         NavigationButtonsController navigation = BuildNavigation(scaler);
 
@@ -154,15 +145,11 @@ public static partial class GameTree
         // Top bar: the counters stay on screen in every tab.
         RectTransform topBar = Panel("TopBar", holderRect);
         RectTransform levelRect;
-        coinsDrawer = Counter("CoinsCounter", topBar, 100f, 1230f, "CoinsText", out coinsCounterRect);
-        gemsDrawer = Counter("GemsCounter", topBar, 260f, 1230f, "GemsText", out gemsCounterRect);
-        expLevelDrawer = Counter("LevelCounter", topBar, 420f, 1230f, "ExpLevelText", out levelRect);
-        expDrawer = Counter("ExpCounter", topBar, 590f, 1230f, "ExpText", out expCounterRect);
-        tab.coinsDrawer = coinsDrawer;
-        tab.gemsDrawer = gemsDrawer;
-        tab.expLevelDrawer = expLevelDrawer;
-        tab.expDrawer = expDrawer;
-        tab.expProgressBar = ProgressBar("ExpBar", topBar, P(590f, 1190f).x, P(590f, 1190f).y, 160f, 14f, 0f);
+        tab.coinsDrawer = Counter("CoinsCounter", topBar, 100f, 1230f, "CoinsText", out coinsCounterRect);
+        tab.gemsDrawer = Counter("GemsCounter", topBar, 260f, 1230f, "GemsText", out gemsCounterRect);
+        tab.expLevelDrawer = Counter("LevelCounter", topBar, 420f, 1230f, "ExpLevelText", out levelRect);
+        tab.expDrawer = Counter("ExpCounter", topBar, 590f, 1230f, "ExpText", out expCounterRect);
+        tab.expProgressBar = ProgressBar("ExpBar", topBar, P(590f, 1190f).x, P(590f, 1190f).y, 160f, 14f);
 
         // Dialog buttons; the group fades out while a process runs.
         RectTransform topButtons = Panel("TopButtons", topBar);
@@ -366,7 +353,7 @@ public static partial class GameTree
         UIProcessDrawer drawer = Kit.Add<UIProcessDrawer>(drawerRect.gameObject);
         Text("Title", drawerRect, -220f, 75f, type.ToString(), 200f, 40f);
         drawer.productionSpeedText = Text("Speed", drawerRect, 230f, 75f, "", 160f, 40f);
-        drawer.progressBar = ProgressBar("Progress", drawerRect, 0f, -85f, 600f, 16f, 0f);
+        drawer.progressBar = ProgressBar("Progress", drawerRect, 0f, -85f, 600f, 16f);
         drawer.inputItemDrawers = new List<UIProcessItemDrawer>();
         drawer.outputItemDrawers = new List<UIProcessItemDrawer>();
         for (int i = 0; i < inputs.Length; i++)
@@ -432,7 +419,6 @@ public static partial class GameTree
         SellTab tab = Kit.Add<SellTab>(holder);
         Kit.Add<SellHandler>(holder);
         tab.tabID = 3;
-        tab.needsCameraViewport = false;
         RectTransform contentRect = TabContent("SellContent", holderRect, false);
         tab.rootRect = contentRect;
         tab.activationObject = contentRect.gameObject;
@@ -455,14 +441,13 @@ public static partial class GameTree
             SellDrawer("SellItem", go.transform);
         }).transform.GetChild(0).GetComponent<SellItemDrawer>();
 
-        // Drawers are reused by index; the grid's slots are named by position (slot 0 holds the
-        // item with the most stock).
+        // Drawers are reused by index and placed when drawn; the grid's slots are named by
+        // position (slot 0 holds the item with the most stock).
         tab.cachedItemDrawers = new List<SellItemDrawer>();
         for (int i = 0; i < SellTypes.Length; i++)
         {
             SellItemDrawer d = SellDrawer("SellSlot" + i, grid);
             d.sellTab = tab;
-            d.rect.anchoredPosition = new Vector2(tab.baseOffset.x + tab.itemsOffset.x * (i % tab.rowSize), tab.baseOffset.y + tab.itemsOffset.y * (i / tab.rowSize));
             d.gameObject.SetActive(false);
             tab.cachedItemDrawers.Add(d);
         }
@@ -545,7 +530,6 @@ public static partial class GameTree
         holder = holderRect.gameObject;
         CraftTab tab = Kit.Add<CraftTab>(holder);
         tab.tabID = 0;
-        tab.needsCameraViewport = false;
         RectTransform contentRect = TabContent("CraftContent", holderRect, false);
         tab.rootRect = contentRect;
         tab.activationObject = contentRect.gameObject;

@@ -290,8 +290,6 @@ public static partial class GameTree
         return items;
     }
 
-    static readonly ItemType[] CraftTypes = { ItemType.COAL, ItemType.SHORT_LOG, ItemType.BILLET };
-
     /// <summary>
     /// Coal from branches and short logs from logs are open at level 1; billets from short logs wait
     /// for level 3 (the level-2 rise shows it as its craft reward).

@@ -15,8 +15,6 @@ public static partial class GameTree
     const string SettingsLinkUrl = "https://game-server.example/privacy";
 
     static NDialogsHandler dialogsHandler;
-    static InGameNotificationManager notificationManager;
-    static RectTransform dialogCanvasRect;
     static NAchievementsDialog achievementsDialog;
 
     /// <summary>Made while the top bar is built, since its buttons call the handler.</summary>
@@ -29,13 +27,13 @@ public static partial class GameTree
     static void BuildNotifications()
     {
         RectTransform managerRect = Panel("Notifications", canvasRect);
-        notificationManager = Kit.Add<InGameNotificationManager>(managerRect.gameObject);
+        InGameNotificationManager notificationManager = Kit.Add<InGameNotificationManager>(managerRect.gameObject);
         RectTransform listRect = Panel("NotificationList", managerRect);
         UIInGameNotificationList list = Kit.Add<UIInGameNotificationList>(listRect.gameObject);
         Image background = Img("NotificationBackground", listRect, 0f, 0f, ScreenWidth, ScreenHeight);
         background.color = Rgba(0f, 0f, 0f, 0.6f);
         list.background = Kit.Add<CanvasGroup>(background.gameObject);
-        dialogCanvasRect = Panel("DialogCanvas", canvasRect);
+        RectTransform dialogCanvasRect = Panel("DialogCanvas", canvasRect);
 
         notificationManager.inGameNotificationList = list;
         notificationManager.dialogCanvas = dialogCanvasRect;
@@ -268,7 +266,7 @@ public static partial class GameTree
             d.expRewardGroup = RewardGroup("ExpReward", group, 100f, out d.expRewardText);
             RectTransform progressRoot = Rect("ProgressRoot", group, 200f, 10f, 160f, 60f);
             d.progressBarRoot = progressRoot;
-            d.progressBar = ProgressBar("Progress", progressRoot, 0f, -10f, 150f, 16f, 0f);
+            d.progressBar = ProgressBar("Progress", progressRoot, 0f, -10f, 150f, 16f);
             d.progressBarTitle = Text("ProgressText", progressRoot, 0f, 15f, "", 150f, 30f);
             UIAnimButton claim = Button("ClaimButton", group, new Vector2(200f, 10f), 150f, 70f, "Claim", d.OnClaimReward);
             d.claimButton = claim.rootRect;
@@ -288,7 +286,7 @@ public static partial class GameTree
         popupRoot.localScale = Vector3.zero;
         popup.popupRoot = popupRoot;
         popup.headerText = Text("PopupHeader", popupRoot, 0f, 45f, "", 480f, 50f);
-        popup.progressBar = ProgressBar("PopupProgress", popupRoot, 0f, -15f, 440f, 20f, 0f);
+        popup.progressBar = ProgressBar("PopupProgress", popupRoot, 0f, -15f, 440f, 20f);
         popup.progressBarText = Text("PopupProgressText", popupRoot, 0f, -55f, "", 200f, 40f);
         popup.progressBarTextT = popup.progressBarText.transform;
         popup.startAnchorPos = new Vector2(0f, 800f);

@@ -19,7 +19,6 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-        Console.Out.Flush();
 
         EngineDriver.SetScreenSize(720, 1280);
         foreach (ProcessType type in Enum.GetValues(typeof(ProcessType)))

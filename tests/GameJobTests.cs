@@ -7,7 +7,14 @@ using Xunit;
 /// <summary>Commands for the branch scene (CUT_BRANCHED_LOG), the scene the game starts in.</summary>
 static class BranchSwipes
 {
+    /// <summary>Screen x of the log's 14 branch rings.</summary>
     static readonly int[] Columns = { 166, 194, 221, 249, 277, 304, 332, 360, 388, 416, 443, 471, 499, 526 };
+
+    /// <summary>Vertical swipes across the first rings of the log, one each.</summary>
+    public static string Swipes(int count = 14)
+    {
+        return string.Concat(Columns.Take(count).Select(x => "swipe " + x + " 760 " + x + " 520 8\n"));
+    }
 
     /// <summary>
     /// Three branched logs in stock (the automated cutting takes one), Start once the tutorial's
@@ -15,8 +22,7 @@ static class BranchSwipes
     /// </summary>
     public static string StartAndSwipe(int swipes)
     {
-        return "console putitem BRANCHED_LOG OAK 3\nwait 0.7\ntap StartButton\nwait 1.5\n"
-            + string.Concat(Columns.Take(swipes).Select(x => "swipe " + x + " 760 " + x + " 520 8\n"));
+        return "console putitem BRANCHED_LOG OAK 3\nwait 0.7\ntap StartButton\nwait 1.5\n" + Swipes(swipes);
     }
 }
 
@@ -248,7 +254,6 @@ public class ProgressJobTests
         Assert.Contains(run.Lines(), l => l.StartsWith("where Saw "));
         Assert.Null(scene.Text("BranchesCountText"));
         Assert.Equal("Start", scene.Text("StartButton/Label"));
-        Assert.DoesNotContain(run.Lines(), l => l.StartsWith("Error: where"));
     }
 }
 

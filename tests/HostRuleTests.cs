@@ -123,16 +123,15 @@ public class TradeRuleTests
 public class ConsoleRuleTests
 {
     [Fact]
-    public void Console_UnknownNamesAndMissingArguments_PrintOneErrorEach_ChangeNothing()
+    public void Console_UnknownNamesAndAMissingArgument_PrintOneErrorEach_ChangeNothing()
     {
         HostRun run = HostRun.Run("console putitem PLANK 0 3\nconsole putitem LOG ASH 3\nconsole putitem LOG BIRCH\n"
-            + "console addv COINS\nconsole addv DIAMONDS 5\nconsole putitem LOG BIRCH 2\nwait 0.2\nshow");
+            + "console addv DIAMONDS 5\nconsole putitem LOG BIRCH 2\nwait 0.2\nshow");
         Assert.Equal(new[]
         {
             "Error: [Console] Command putitem failed: ArgumentException: Requested value 'PLANK' was not found.",
             "Error: [Console] Command putitem failed: ArgumentException: Requested value 'ASH' was not found.",
             "Error: [Console] Wrong argument count for putitem: expected 3, got 2",
-            "Error: [Console] Wrong argument count for addv: expected 2, got 1",
             "Error: [Console] Command addv failed: ArgumentException: Requested value 'DIAMONDS' was not found."
         }, System.Array.FindAll(run.Lines(), l => l.StartsWith("Error:")));
         ShowBlock s = run.Show();

@@ -13,14 +13,6 @@ using Xunit;
 /// </summary>
 public class ProcessJobTests
 {
-    /// <summary>Screen x of the log's 14 branch rings in the branch scene; one pass swipes each.</summary>
-    static readonly int[] BranchRingsX = { 166, 194, 221, 249, 277, 304, 332, 360, 388, 416, 443, 471, 499, 526 };
-
-    static int CountLines(HostRun run, string line)
-    {
-        return run.Output.Split('\n').Count(l => l == line);
-    }
-
     /// <summary>The x of every `where name` answer, in order.</summary>
     static List<float> WhereX(HostRun run, string name)
     {
@@ -41,7 +33,7 @@ public class ProcessJobTests
         {
             string passes = "";
             for (int i = 0; i < 6; i++)
-                passes += string.Concat(BranchRingsX.Select(x => "swipe " + x + " 760 " + x + " 520 8\n")) + "show\n";
+                passes += BranchSwipes.Swipes() + "show\n";
             HostRun run = HostRun.Run(
                 "wait 0.2\ntap StartButton\nwait 0.3\nshow\n" +
                 // The automated cutting stream, idle until now, takes the HEVEA log; Start gets the OAK one.
@@ -105,7 +97,7 @@ public class ProcessJobTests
 
             Assert.Equal(0, s[0].Stock("SHORT_LOG"));
             Assert.Equal(10, s[0].Exp);
-            Assert.Equal(1, CountLines(run, "Fail"));
+            Assert.Equal(1, run.Count("Fail"));
             Assert.Equal(0, s[1].Stock("SHORT_LOG"));
             Assert.Equal(10, s[1].Exp);
             Assert.Equal(1, s[2].Stock("SHORT_LOG"));
@@ -114,7 +106,7 @@ public class ProcessJobTests
             Assert.Equal(5, s[4].Stock("SHORT_LOG"));
             Assert.Equal(18, s[4].Exp);
             // Four cuts of the first log and one of the next.
-            Assert.Equal(5, CountLines(run, "Success"));
+            Assert.Equal(5, run.Count("Success"));
         }
     }
 
@@ -189,7 +181,7 @@ public class ProcessJobTests
             Assert.Equal(0, s[0].Stock("DEBARKED_LOG"));
             Assert.Equal(100, s[0].Exp);
 
-            Assert.Equal(1, CountLines(run, "Swipe"));
+            Assert.Equal(1, run.Count("Swipe"));
             Assert.Equal(1, s[1].Stock("DEBARKED_LOG", "OAK"));
             Assert.Equal(112, s[1].Exp);
         }

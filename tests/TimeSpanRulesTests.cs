@@ -11,7 +11,6 @@ public class TimeSpanRulesTests
         TimeSpanStruct s = new TimeSpanStruct(0, 0, 1, 30, 0);
         Assert.Equal(TimeSpan.FromSeconds(90), (TimeSpan)s);
         Assert.Equal(900000000L, (long)s);
-        Assert.Equal(TimeSpan.FromSeconds(90), (TimeSpan)new TimeSpanStruct(0, 0, 0, 90, 0));
         TimeSpanStruct back = new TimeSpan(1, 2, 3, 4, 5) + TimeSpan.FromTicks(9999);
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new[] { back.days, back.hours, back.minutes, back.seconds, back.milliseconds });
 

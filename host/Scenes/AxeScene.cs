@@ -27,13 +27,8 @@ public static class AxeScene
         GameObject root = Kit.Obj("AxeProcess");
 
         BilletLogStream stream = Kit.Add<BilletLogStream>("BilletLogStream", root.transform);
-        stream.billetSpawnAnchor = Kit.Obj("BilletSpawnAnchor", stream.transform, new Vector3(0f, 0f, 0f)).transform;
-        WoodType[] species = ProcessScenes.Species();
-        stream.generationData = new BilletLogGenerationData[species.Length];
-        for (int i = 0; i < species.Length; i++)
-        {
-            stream.generationData[i] = new BilletLogGenerationData() { woodType = species[i], prefab = logPrefab };
-        }
+        stream.billetSpawnAnchor = Kit.Obj("BilletSpawnAnchor", stream.transform).transform;
+        stream.generationData = System.Array.ConvertAll(ProcessScenes.Species(), w => new BilletLogGenerationData() { woodType = w, prefab = logPrefab });
 
         GameObject axe = Kit.Obj("Axe", root.transform, new Vector3(0f, 1.5f, -1.5f));
 

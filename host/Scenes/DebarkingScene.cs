@@ -15,7 +15,6 @@ public static class DebarkingScene
 
         DebarkingLog logPrefab = Kit.Prefab("DebarkingLog", go =>
         {
-            go.transform.localScale = new Vector3(1f, 1f, 1f);
             DebarkingLog log = Kit.Add<DebarkingLog>(go);
             log.maskController = Kit.Add<OnePlaneCuttingController>(go);
             GameObject body = Kit.Obj("LogBody", go.transform, new Vector3(1.5f, 0f, 0f));
@@ -40,22 +39,17 @@ public static class DebarkingScene
         GameObject handle0 = Kit.Obj("Handle0", root.transform, handle0Points[0].position);
         GameObject handle1 = Kit.Obj("Handle1", root.transform, handle1Points[0].position);
         // The log's near end starts at handle 0, so it reaches the blades over the first segments.
-        Transform spawnAnchor = Kit.Obj("DebarkingLogSpawnAnchor", handle0.transform, new Vector3(0f, 0f, 0f)).transform;
+        Transform spawnAnchor = Kit.Obj("DebarkingLogSpawnAnchor", handle0.transform).transform;
 
-        GameObject blades = Kit.Obj("Blades", root.transform, new Vector3(0f, 0f, 0f));
-        GameObject maskPlane = Kit.Obj("DebarkingMaskPlane", root.transform, new Vector3(0f, 0f, 0f));
-        GameObject logMask = Kit.Obj("LogMask", root.transform, new Vector3(0f, 0f, 0f));
+        GameObject blades = Kit.Obj("Blades", root.transform);
+        GameObject maskPlane = Kit.Obj("DebarkingMaskPlane", root.transform);
+        GameObject logMask = Kit.Obj("LogMask", root.transform);
 
         DebarkingProcess controller = Kit.Add<DebarkingProcess>("DebarkingProcessController", root.transform);
         controller.processMiscellaneous = ProcessScenes.Miscellaneous(camera);
         controller.drawRequest = ProcessScenes.DrawRequest(ItemType.LOG, ItemType.DEBARKED_LOG);
         controller.logMaskRenderer = Kit.Add<MeshRenderer>(logMask);
-        WoodType[] species = ProcessScenes.Species();
-        controller.configs = new DebarkingProcess.DebarkingWoodConfiguration[species.Length];
-        for (int i = 0; i < species.Length; i++)
-        {
-            controller.configs[i] = new DebarkingProcess.DebarkingWoodConfiguration() { woodType = species[i], debarkingLogPrefab = logPrefab };
-        }
+        controller.configs = System.Array.ConvertAll(ProcessScenes.Species(), w => new DebarkingProcess.DebarkingWoodConfiguration() { woodType = w, debarkingLogPrefab = logPrefab });
         controller.handle0 = handle0.transform;
         controller.handle1 = handle1.transform;
         controller.logSpawnAnchor = spawnAnchor;

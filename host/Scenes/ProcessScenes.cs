@@ -17,9 +17,6 @@ public static class ProcessScenes
     /// <summary>Layer of the billets that can be picked (AxeProcess.logsLayerMask).</summary>
     public const int BilletLayer = 10;
 
-    /// <summary>Where scene UI roots sit: a UI object's world x/y is then its screen point.</summary>
-    public static readonly Vector3 CanvasCenter = new Vector3(360f, 640f, 0f);
-
     public static void Build(ProcessType type)
     {
         switch (type)
@@ -82,14 +79,11 @@ public static class ProcessScenes
         return Kit.Add<Collider>(go);
     }
 
-    /// <summary>A scene canvas root centred on the screen.</summary>
+    /// <summary>A scene canvas root centred on the screen: a UI object's world x/y is then its screen point.</summary>
     public static Transform SceneCanvas(string name)
     {
-        GameObject go = Kit.Obj(name);
-        Kit.Add<Canvas>(go);
-        RectTransform rect = (RectTransform)go.transform;
-        rect.sizeDelta = new Vector2(720f, 1280f);
-        rect.position = CanvasCenter;
+        RectTransform rect = Kit.UI(name, null, new Vector2(360f, 640f), new Vector2(720f, 1280f));
+        Kit.Add<Canvas>(rect.gameObject);
         return rect;
     }
 

@@ -26,13 +26,8 @@ public static class SawScene
         GameObject root = Kit.Obj("SawProcess");
 
         SawLogStream stream = Kit.Add<SawLogStream>("SawLogStream", root.transform);
-        stream.spawnAnchor = Kit.Obj("SawLogSpawnAnchor", stream.transform, new Vector3(0f, 0f, 0f)).transform;
-        WoodType[] species = ProcessScenes.Species();
-        stream.generationData = new SawLogGenerationData[species.Length];
-        for (int i = 0; i < species.Length; i++)
-        {
-            stream.generationData[i] = new SawLogGenerationData() { woodType = species[i], prefab = logPrefab };
-        }
+        stream.spawnAnchor = Kit.Obj("SawLogSpawnAnchor", stream.transform).transform;
+        stream.generationData = System.Array.ConvertAll(ProcessScenes.Species(), w => new SawLogGenerationData() { woodType = w, prefab = logPrefab });
 
         GameObject saw = Kit.Obj("Saw", root.transform, new Vector3(0f, 0.8f, 0f));
 

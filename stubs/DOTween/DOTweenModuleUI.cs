@@ -1,5 +1,6 @@
 // Stand-in for DOTween's UI module (DG.Tweening.DOTweenModuleUI): the RectTransform, CanvasGroup,
-// Graphic and Image shortcuts the scripts use. A shortcut's tween target is its receiver.
+// Graphic and Image shortcuts the scripts use. A shortcut's tween target is its receiver. The
+// scripts never ask for snapping, so the snapping parameters are accepted and not applied.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return DOTween.Create<Vector2, Vector2, VectorOptions>(target, () => target.anchoredPosition, x => target.anchoredPosition = x, endValue, duration,
-                (start, end, t) => TweenMath.Snap(TweenMath.Lerp(start, end, t), snapping));
+                TweenMath.Lerp);
         }
 
         /// <summary>Tweens only x; y keeps whatever it is at each step.</summary>
@@ -20,7 +21,7 @@ namespace DG.Tweening
         {
             return DOTween.Create<Vector2, Vector2, VectorOptions>(target, () => target.anchoredPosition, x => target.anchoredPosition = x,
                 new Vector2(endValue, 0f), duration,
-                (start, end, t) => TweenMath.Snap(new Vector2(TweenMath.Lerp(start.x, end.x, t), target.anchoredPosition.y), snapping));
+                (start, end, t) => new Vector2(TweenMath.Lerp(start.x, end.x, t), target.anchoredPosition.y));
         }
 
         /// <summary>Tweens only y; x keeps whatever it is at each step.</summary>
@@ -28,7 +29,7 @@ namespace DG.Tweening
         {
             return DOTween.Create<Vector2, Vector2, VectorOptions>(target, () => target.anchoredPosition, x => target.anchoredPosition = x,
                 new Vector2(0f, endValue), duration,
-                (start, end, t) => TweenMath.Snap(new Vector2(target.anchoredPosition.x, TweenMath.Lerp(start.y, end.y, t)), snapping));
+                (start, end, t) => new Vector2(target.anchoredPosition.x, TweenMath.Lerp(start.y, end.y, t)));
         }
 
         public static TweenerCore<Color, Color, ColorOptions> DOColor(this Image target, Color endValue, float duration)
@@ -64,7 +65,7 @@ namespace DG.Tweening
                     if (t >= 1f)
                         return start;
                     Vector3 offset = TweenMath.ShakeOffset(points, t);
-                    return TweenMath.Snap(new Vector2(start.x + offset.x, start.y + offset.y), snapping);
+                    return new Vector2(start.x + offset.x, start.y + offset.y);
                 });
             tween.onStartup = () => points = TweenMath.ShakePoints(duration, strength, vibrato, randomness, fadeOut, true);
             return tween;
@@ -73,7 +74,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return DOTween.Create<Vector2, Vector2, VectorOptions>(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration,
-                (start, end, t) => TweenMath.Snap(TweenMath.Lerp(start, end, t), snapping));
+                TweenMath.Lerp);
         }
 
         /// <summary>Tweens the alpha of the color; r, g and b keep whatever they are at each step.</summary>

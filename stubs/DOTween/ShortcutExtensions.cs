@@ -1,5 +1,6 @@
 // Stand-in for DOTween (DG.Tweening.ShortcutExtensions): the Transform shortcuts the scripts use,
-// plus DOKill/DOComplete on any component. A shortcut's tween target is its receiver.
+// plus DOKill/DOComplete on any component. A shortcut's tween target is its receiver. The scripts
+// never ask for snapping, so the snapping parameter is accepted and not applied.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
@@ -21,7 +22,7 @@ namespace DG.Tweening
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return DOTween.Create<Vector3, Vector3, VectorOptions>(target, () => target.position, x => target.position = x, endValue, duration,
-                (start, end, t) => TweenMath.Snap(TweenMath.Lerp(start, end, t), snapping));
+                TweenMath.Lerp);
         }
 
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)

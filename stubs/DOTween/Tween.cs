@@ -39,13 +39,6 @@ namespace DG.Tweening
             return unityTarget is not null && unityTarget == null;
         }
 
-        internal bool Matches(object targetOrId)
-        {
-            if (target == null)
-                return false;
-            return ReferenceEquals(target, targetOrId) || target.Equals(targetOrId);
-        }
-
         /// <summary>One frame step, called by TweenRunner.</summary>
         internal void Step(float deltaTime)
         {
@@ -160,10 +153,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                string where = string.Empty;
-                if (e.StackTrace != null)
-                    where = " " + e.StackTrace.Split('\n')[0].Trim();
-                UnityEngine.Debug.LogError("DOTween callback: " + e.GetType().Name + ": " + e.Message + where);
+                UnityEngine.Debug.LogException(e);
             }
         }
     }

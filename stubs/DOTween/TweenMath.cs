@@ -34,16 +34,6 @@ namespace DG.Tweening
             return new Vector4(c.r, c.g, c.b, alpha);
         }
 
-        internal static Vector2 Snap(Vector2 v, bool snapping)
-        {
-            return snapping ? new Vector2((float)Math.Round(v.x), (float)Math.Round(v.y)) : v;
-        }
-
-        internal static Vector3 Snap(Vector3 v, bool snapping)
-        {
-            return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
-        }
-
         internal static Vector3 Add(Vector3 a, Vector3 b, float scale)
         {
             return new Vector3(a.x + b.x * scale, a.y + b.y * scale, a.z + b.z * scale);

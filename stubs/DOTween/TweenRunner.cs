@@ -24,18 +24,10 @@ namespace DG.Tweening
             tweens.RemoveAll(t => !t.active);
         }
 
-        /// <summary>The live tweens whose target is targetOrId, in creation order.</summary>
+        /// <summary>The live tweens whose target is targetOrId (the same object), in creation order.</summary>
         internal static List<Tween> FindByTarget(object targetOrId)
         {
-            List<Tween> found = new List<Tween>();
-            if (targetOrId == null)
-                return found;
-            for (int i = 0; i < tweens.Count; i++)
-            {
-                if (tweens[i].active && tweens[i].Matches(targetOrId))
-                    found.Add(tweens[i]);
-            }
-            return found;
+            return tweens.FindAll(t => t.active && t.target != null && ReferenceEquals(t.target, targetOrId));
         }
     }
 }

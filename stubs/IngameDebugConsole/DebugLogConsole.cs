@@ -11,14 +11,11 @@ namespace IngameDebugConsole
     public class ConsoleMethodAttribute : Attribute
     {
         internal readonly string command;
-        internal readonly string description;
-        internal readonly string[] parameterNames;
 
+        /// <summary>Only the command name is used; there is no help listing here.</summary>
         public ConsoleMethodAttribute(string command, string description, params string[] parameterNames)
         {
             this.command = command;
-            this.description = description;
-            this.parameterNames = parameterNames;
         }
     }
 
@@ -30,7 +27,7 @@ namespace IngameDebugConsole
 
         /// <summary>
         /// Runs a command line: the first word names the command, the rest are its arguments
-        /// (string, int, float, bool, or an enum name in any case). Errors print one line and never throw.
+        /// (string, int, or an enum name in any case). Errors print one line and never throw.
         /// </summary>
         public static void ExecuteCommand(string line)
         {
@@ -96,29 +93,6 @@ namespace IngameDebugConsole
                     return false;
                 value = i;
                 return true;
-            }
-            if (type == typeof(float))
-            {
-                float f;
-                if (!float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-                    return false;
-                value = f;
-                return true;
-            }
-            if (type == typeof(bool))
-            {
-                bool b;
-                if (bool.TryParse(word, out b))
-                {
-                    value = b;
-                    return true;
-                }
-                if (word == "1" || word == "0")
-                {
-                    value = word == "1";
-                    return true;
-                }
-                return false;
             }
             if (type.IsEnum)
             {

@@ -39,11 +39,7 @@ namespace UnityEngine
         {
             args = args ?? new object[0];
             Record(methodName, args);
-            if (methodName == "setAction" && args.Length > 0)
-                m_Action = Describe(args[0]);
-            else if ((methodName == "setData" || methodName == "setDataAndType") && args.Length > 0)
-                m_Data = Describe(args[0]);
-            else if (methodName == "startActivity" && args.Length > 0)
+            if (methodName == "startActivity" && args.Length > 0)
             {
                 AndroidJavaObject intent = args[0] as AndroidJavaObject;
                 string action = intent != null ? intent.m_Action : null;

@@ -90,18 +90,7 @@ namespace UnityEngine
             if (!PlayerLoop.s_Building)
             {
                 for (int i = 0; i < clones.Count; i++)
-                {
-                    GameObject go = clones[i];
-                    if (!go.IsLiveActive)
-                        continue;
-                    Component[] components = go.m_Components.ToArray();
-                    for (int j = 0; j < components.Length; j++)
-                    {
-                        MonoBehaviour mb = components[j] as MonoBehaviour;
-                        if (mb != null && !mb.m_Awoken && !mb.m_Destroyed && go.IsLiveActive)
-                            PlayerLoop.CallAwake(mb);
-                    }
-                }
+                    PlayerLoop.AwakeComponents(clones[i]);
             }
 
             if (original is GameObject)
@@ -166,7 +155,7 @@ namespace UnityEngine
             Behaviour sb = source as Behaviour;
             if (sb != null)
                 ((Behaviour)copy).m_Enabled = sb.m_Enabled;
-            context.odin = IsOdin(source.GetType());
+            context.odin = source is Sirenix.OdinInspector.SerializedMonoBehaviour;
             CopyFields(source, copy, source.GetType(), context);
         }
 
@@ -191,16 +180,6 @@ namespace UnityEngine
                 || t == typeof(object) || t == typeof(ValueType);
         }
 
-        static bool IsOdin(Type type)
-        {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                if (t.FullName == "Sirenix.OdinInspector.SerializedMonoBehaviour")
-                    return true;
-            }
-            return false;
-        }
-
         static void CopyFields(object source, object copy, Type type, Context context)
         {
             for (Type t = type; t != null && !IsEngineBase(t); t = t.BaseType)
@@ -218,34 +197,21 @@ namespace UnityEngine
             }
         }
 
+        // The fields come from GetFields(FieldFlags): instance fields only, so none is static or const.
         static bool ShouldCopy(FieldInfo f, bool odin)
         {
-            if (f.IsStatic || f.IsLiteral)
-                return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType))
                 return false;
             if (f.DeclaringType.Assembly == s_EngineAssembly)
                 return !f.IsInitOnly;
-            return IsSerializedField(f, odin) && (odin || IsUnitySerializable(f.FieldType, true));
+            return IsSerializedField(f) && (odin || IsUnitySerializable(f.FieldType, true));
         }
 
-        static bool IsSerializedField(FieldInfo f, bool odin)
+        static bool IsSerializedField(FieldInfo f)
         {
-            if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
+            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
                 return false;
-            if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-                return false;
-            if (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-                return true;
-            if (odin)
-            {
-                foreach (object a in f.GetCustomAttributes(true))
-                {
-                    if (a.GetType().Name == "OdinSerializeAttribute")
-                        return true;
-                }
-            }
-            return false;
+            return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
         }
 
         /// <summary>Whether Unity's serializer keeps a field of this declared type (Dictionary included).</summary>
@@ -409,7 +375,7 @@ namespace UnityEngine
                 for (int i = 0; i < fields.Length; i++)
                 {
                     FieldInfo f = fields[i];
-                    if (!IsSerializedField(f, false) || !IsUnitySerializable(f.FieldType, false))
+                    if (!IsSerializedField(f) || !IsUnitySerializable(f.FieldType, false))
                         continue;
                     object value = f.GetValue(target);
                     if (value == null)

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's colour and curve data (UnityEngine): Color, Gradient with colour
 // and alpha keys, AnimationCurve with keys and linear interpolation between them.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -99,17 +98,12 @@ namespace UnityEngine
         {
             return new Color(v.x, v.y, v.z, v.w);
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 
     public struct GradientColorKey
     {
-        public Color color;
-        public float time;
+        internal Color color;
+        internal float time;
 
         /// <summary>For the host to build gradients.</summary>
         public GradientColorKey(Color color, float time)
@@ -122,7 +116,7 @@ namespace UnityEngine
     public struct GradientAlphaKey
     {
         public float alpha;
-        public float time;
+        internal float time;
 
         /// <summary>For the host to build gradients.</summary>
         public GradientAlphaKey(float alpha, float time)
@@ -146,19 +140,21 @@ namespace UnityEngine
         public GradientColorKey[] colorKeys
         {
             get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = Sorted(value, k => k.time); }
+            set { m_ColorKeys = Keys.Sorted(value, k => k.time); }
         }
 
         public GradientAlphaKey[] alphaKeys
         {
             get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = Sorted(value, k => k.time); }
+            set { m_AlphaKeys = Keys.Sorted(value, k => k.time); }
         }
 
         public Color Evaluate(float time)
         {
-            Color c = EvaluateColor(time);
-            c.a = EvaluateAlpha(time);
+            GradientColorKey[] colors = m_ColorKeys;
+            GradientAlphaKey[] alphas = m_AlphaKeys;
+            Color c = Keys.Blend(colors.Length, i => colors[i].time, i => colors[i].color, Color.Lerp, time, Color.white);
+            c.a = Keys.Blend(alphas.Length, i => alphas[i].time, i => alphas[i].alpha, Mathf.Lerp, time, 1f);
             return c;
         }
 
@@ -169,52 +165,39 @@ namespace UnityEngine
             copy.m_AlphaKeys = (GradientAlphaKey[])m_AlphaKeys.Clone();
             return copy;
         }
+    }
 
-        Color EvaluateColor(float time)
-        {
-            GradientColorKey[] keys = m_ColorKeys;
-            if (keys.Length == 0)
-                return Color.white;
-            if (time <= keys[0].time)
-                return keys[0].color;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    float span = keys[i].time - keys[i - 1].time;
-                    float t = span > 0f ? (time - keys[i - 1].time) / span : 1f;
-                    return Color.Lerp(keys[i - 1].color, keys[i].color, t);
-                }
-            }
-            return keys[keys.Length - 1].color;
-        }
-
-        float EvaluateAlpha(float time)
-        {
-            GradientAlphaKey[] keys = m_AlphaKeys;
-            if (keys.Length == 0)
-                return 1f;
-            if (time <= keys[0].time)
-                return keys[0].alpha;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].time)
-                {
-                    float span = keys[i].time - keys[i - 1].time;
-                    float t = span > 0f ? (time - keys[i - 1].time) / span : 1f;
-                    return Mathf.Lerp(keys[i - 1].alpha, keys[i].alpha, t);
-                }
-            }
-            return keys[keys.Length - 1].alpha;
-        }
-
-        static T[] Sorted<T>(T[] keys, Func<T, float> time)
+    /// <summary>Key helpers shared by Gradient and AnimationCurve.</summary>
+    internal static class Keys
+    {
+        internal static T[] Sorted<T>(T[] keys, Func<T, float> time)
         {
             if (keys == null)
                 return new T[0];
             T[] copy = (T[])keys.Clone();
             Array.Sort(copy, (p, q) => time(p).CompareTo(time(q)));
             return copy;
+        }
+
+        /// <summary>
+        /// The values of keys sorted by time, joined by straight lines; before the first key and after
+        /// the last the end value holds; none when there are no keys.
+        /// </summary>
+        internal static T Blend<T>(int count, Func<int, float> timeOf, Func<int, T> valueOf, Func<T, T, float, T> lerp, float time, T none)
+        {
+            if (count == 0)
+                return none;
+            for (int i = 0; i < count; i++)
+            {
+                if (time <= timeOf(i))
+                {
+                    if (i == 0)
+                        return valueOf(0);
+                    float span = timeOf(i) - timeOf(i - 1);
+                    return lerp(valueOf(i - 1), valueOf(i), span > 0f ? (time - timeOf(i - 1)) / span : 1f);
+                }
+            }
+            return valueOf(count - 1);
         }
     }
 
@@ -247,28 +230,13 @@ namespace UnityEngine
         /// <summary>For the host to build curves.</summary>
         public AnimationCurve(params Keyframe[] keys)
         {
-            List<Keyframe> sorted = new List<Keyframe>(keys ?? new Keyframe[0]);
-            sorted.Sort((p, q) => p.m_Time.CompareTo(q.m_Time));
-            m_Keys = sorted.ToArray();
+            m_Keys = Keys.Sorted(keys, k => k.m_Time);
         }
 
         public float Evaluate(float time)
         {
             Keyframe[] keys = m_Keys;
-            if (keys == null || keys.Length == 0)
-                return 0f;
-            if (time <= keys[0].m_Time)
-                return keys[0].m_Value;
-            for (int i = 1; i < keys.Length; i++)
-            {
-                if (time <= keys[i].m_Time)
-                {
-                    float span = keys[i].m_Time - keys[i - 1].m_Time;
-                    float t = span > 0f ? (time - keys[i - 1].m_Time) / span : 1f;
-                    return keys[i - 1].m_Value + (keys[i].m_Value - keys[i - 1].m_Value) * t;
-                }
-            }
-            return keys[keys.Length - 1].m_Value;
+            return Keys.Blend(keys.Length, i => keys[i].m_Time, i => keys[i].m_Value, (a, b, t) => a + (b - a) * t, time, 0f);
         }
     }
 }

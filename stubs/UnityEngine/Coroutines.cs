@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's coroutines (UnityEngine): Coroutine, the yield instructions the
-// scripts use (null, WaitForSeconds on scaled time, WaitForSecondsRealtime and other
-// CustomYieldInstructions, a nested IEnumerator or Coroutine) and the scheduler. StartCoroutine runs
+// scripts use (null, WaitForSeconds on scaled time, WaitForSecondsRealtime, WWW and other
+// CustomYieldInstructions, which run as nested IEnumerators) and the scheduler. StartCoroutine runs
 // the routine at once up to its first yield; afterwards it is resumed once per frame after Update.
 // Coroutines of destroyed or deactivated objects stop.
 using System;
@@ -20,7 +20,6 @@ namespace UnityEngine
         internal bool m_Done;
         internal int m_ResumeFrame;
         internal double m_ResumeTime = -1;
-        internal Coroutine m_WaitFor;
 
         internal Coroutine()
         {
@@ -52,7 +51,7 @@ namespace UnityEngine
             return keepWaiting;
         }
 
-        public virtual void Reset()
+        public void Reset()
         {
         }
     }
@@ -79,11 +78,6 @@ namespace UnityEngine
                 m_WaitUntil = -1;
                 return false;
             }
-        }
-
-        public override void Reset()
-        {
-            m_WaitUntil = -1;
         }
     }
 
@@ -143,7 +137,6 @@ namespace UnityEngine
         {
             co.m_Done = true;
             co.m_Stack.Clear();
-            co.m_WaitFor = null;
         }
 
         /// <summary>Resumes every coroutine whose wait is over; runs once per frame after Update.</summary>
@@ -165,7 +158,6 @@ namespace UnityEngine
                     continue;
                 if (!IsReady(co))
                     continue;
-                co.m_WaitFor = null;
                 co.m_ResumeTime = -1;
                 Advance(co);
             }
@@ -174,8 +166,6 @@ namespace UnityEngine
 
         static bool IsReady(Coroutine co)
         {
-            if (co.m_WaitFor != null)
-                return co.m_WaitFor.m_Done;
             if (PlayerLoop.s_FrameCount < co.m_ResumeFrame)
                 return false;
             if (co.m_ResumeTime >= 0 && PlayerLoop.s_Time + TimeEpsilon < co.m_ResumeTime)
@@ -183,7 +173,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Steps the routine (and the routines it waits on) up to its next wait.</summary>
+        /// <summary>Steps the routine (and the nested routines it waits on) up to its next wait.</summary>
         static void Advance(Coroutine co)
         {
             while (!co.m_Done)
@@ -219,14 +209,6 @@ namespace UnityEngine
                 {
                     co.m_Stack.Push(nested);
                     continue;
-                }
-                Coroutine other = yielded as Coroutine;
-                if (other != null)
-                {
-                    if (other.m_Done)
-                        continue;
-                    co.m_WaitFor = other;
-                    return;
                 }
                 co.m_ResumeFrame = PlayerLoop.s_FrameCount + 1;
                 WaitForSeconds wait = yielded as WaitForSeconds;

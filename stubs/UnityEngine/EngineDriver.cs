@@ -11,8 +11,7 @@ namespace UnityEngine
         Enter,
         Down,
         Up,
-        Click,
-        Exit
+        Click
     }
 
     /// <summary>
@@ -131,7 +130,7 @@ namespace UnityEngine
                 return;
             PointerEventData data = new PointerEventData();
             data.position = screenPos;
-            for (GameObject go = target; go != null; go = go.m_Transform.m_Parent != null ? go.m_Transform.m_Parent.m_GameObject : null)
+            for (GameObject go = target; go != null; go = go.ParentObject)
             {
                 List<Component> handlers = new List<Component>();
                 for (int i = 0; i < go.m_Components.Count; i++)
@@ -169,8 +168,7 @@ namespace UnityEngine
                 case PointerEventKind.Enter: return c is IPointerEnterHandler;
                 case PointerEventKind.Down: return c is IPointerDownHandler;
                 case PointerEventKind.Up: return c is IPointerUpHandler;
-                case PointerEventKind.Click: return c is IPointerClickHandler;
-                default: return c is IPointerExitHandler;
+                default: return c is IPointerClickHandler;
             }
         }
 
@@ -181,8 +179,7 @@ namespace UnityEngine
                 case PointerEventKind.Enter: ((IPointerEnterHandler)c).OnPointerEnter(data); break;
                 case PointerEventKind.Down: ((IPointerDownHandler)c).OnPointerDown(data); break;
                 case PointerEventKind.Up: ((IPointerUpHandler)c).OnPointerUp(data); break;
-                case PointerEventKind.Click: ((IPointerClickHandler)c).OnPointerClick(data); break;
-                default: ((IPointerExitHandler)c).OnPointerExit(data); break;
+                default: ((IPointerClickHandler)c).OnPointerClick(data); break;
             }
         }
 
@@ -203,14 +200,7 @@ namespace UnityEngine
         /// <summary>The live root objects (scene and DontDestroyOnLoad ones; not prefabs), in creation order.</summary>
         public static IEnumerable<GameObject> RootObjects()
         {
-            List<GameObject> roots = new List<GameObject>();
-            for (int i = 0; i < PlayerLoop.s_Objects.Count; i++)
-            {
-                GameObject go = PlayerLoop.s_Objects[i];
-                if (!go.m_Destroyed && !go.m_IsPrefab && go.m_Transform != null && go.m_Transform.m_Parent == null)
-                    roots.Add(go);
-            }
-            return roots;
+            return PlayerLoop.s_Objects.FindAll(PlayerLoop.IsLiveRoot);
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         E = 101,
         U = 117,
         Keypad0 = 256,

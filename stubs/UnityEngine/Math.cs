@@ -37,11 +37,7 @@ namespace UnityEngine
 
         public static float Angle(Vector2 from, Vector2 to)
         {
-            double denominator = Math.Sqrt((from.x * from.x + from.y * from.y) * (double)(to.x * to.x + to.y * to.y));
-            if (denominator < 1E-15)
-                return 0f;
-            double dot = Math.Clamp((from.x * to.x + from.y * to.y) / denominator, -1.0, 1.0);
-            return (float)(Math.Acos(dot) * 180.0 / Math.PI);
+            return Vector3.Angle(from, to);
         }
 
         public static float Distance(Vector2 a, Vector2 b)
@@ -73,11 +69,6 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v)
         {
             return new Vector3(v.x, v.y, 0f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
         }
     }
 
@@ -222,11 +213,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Vector4
@@ -242,11 +228,6 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
             this.w = w;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
         }
     }
 
@@ -371,57 +352,10 @@ namespace UnityEngine
                 return identity;
             return new Quaternion(x / m, y / m, z / m, w / m);
         }
-
-        /// <summary>Euler angles in degrees (0..360), the inverse of Euler.</summary>
-        internal Vector3 eulerAngles
-        {
-            get
-            {
-                Quaternion q = Normalized();
-                double m02 = 2.0 * (q.x * q.z + q.y * q.w);
-                double m10 = 2.0 * (q.x * q.y + q.z * q.w);
-                double m11 = 1.0 - 2.0 * (q.x * q.x + q.z * q.z);
-                double m12 = 2.0 * (q.y * q.z - q.x * q.w);
-                double m20 = 2.0 * (q.x * q.z - q.y * q.w);
-                double m22 = 1.0 - 2.0 * (q.x * q.x + q.y * q.y);
-                double m00 = 1.0 - 2.0 * (q.y * q.y + q.z * q.z);
-                double ex = Math.Asin(Math.Clamp(-m12, -1.0, 1.0));
-                double ey;
-                double ez;
-                if (Math.Abs(m12) < 0.9999999)
-                {
-                    ey = Math.Atan2(m02, m22);
-                    ez = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0.0;
-                }
-                return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
-            }
-        }
-
-        static float Wrap360(double radians)
-        {
-            double d = radians * 180.0 / Math.PI;
-            d %= 360.0;
-            if (d < 0)
-                d += 360.0;
-            return (float)d;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-        }
     }
 
     public static class Mathf
     {
-        internal const float Deg2Rad = (float)(Math.PI / 180.0);
-        internal const float Rad2Deg = (float)(180.0 / Math.PI);
-
         public static float Abs(float f)
         {
             return Math.Abs(f);
@@ -526,11 +460,6 @@ namespace UnityEngine
         public Vector2 size
         {
             get { return new Vector2(width, height); }
-        }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
     }
 

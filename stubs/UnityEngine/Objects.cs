@@ -125,7 +125,6 @@ namespace UnityEngine
         /// <summary>Scene of this object when it is a root (children belong to their root's scene).</summary>
         internal string m_SceneName;
         internal bool m_IsPrefab;
-        internal long m_Serial;
 
         public GameObject(string name)
         {
@@ -166,18 +165,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get
-            {
-                GameObject go = this;
-                while (go != null)
-                {
-                    if (!go.m_ActiveSelf)
-                        return false;
-                    Transform parent = go.m_Transform != null ? go.m_Transform.m_Parent : null;
-                    go = parent != null ? parent.m_GameObject : null;
-                }
-                return true;
-            }
+            get { return ChainActive(false); }
         }
 
         /// <summary>The scene of the object's root; a prefab's scene name is null.</summary>
@@ -206,20 +194,24 @@ namespace UnityEngine
         /// <summary>Active in hierarchy, part of a scene (not a prefab) and not being destroyed.</summary>
         internal bool IsLiveActive
         {
-            get
+            get { return !m_Destroyed && !m_IsPrefab && ChainActive(true); }
+        }
+
+        /// <summary>The parent's object, or null for a root.</summary>
+        internal GameObject ParentObject
+        {
+            get { return m_Transform != null && m_Transform.m_Parent != null ? m_Transform.m_Parent.m_GameObject : null; }
+        }
+
+        /// <summary>This object and its ancestors are all active (and, if asked, none is being destroyed).</summary>
+        bool ChainActive(bool notPendingDestroy)
+        {
+            for (GameObject go = this; go != null; go = go.ParentObject)
             {
-                if (m_Destroyed || m_IsPrefab)
+                if (!go.m_ActiveSelf || (notPendingDestroy && go.m_PendingDestroy))
                     return false;
-                GameObject go = this;
-                while (go != null)
-                {
-                    if (!go.m_ActiveSelf || go.m_PendingDestroy)
-                        return false;
-                    Transform parent = go.m_Transform != null ? go.m_Transform.m_Parent : null;
-                    go = parent != null ? parent.m_GameObject : null;
-                }
-                return true;
             }
+            return true;
         }
 
         public T AddComponent<T>() where T : Component
@@ -333,7 +325,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken;
         internal bool m_Started;
-        internal long m_Serial;
 
         /// <summary>Runs the coroutine up to its first yield now, then once per frame after Update.</summary>
         public Coroutine StartCoroutine(IEnumerator routine)

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine's physics (UnityEngine), without simulation. A Collider is a
 // world-space axis-aligned box of size 1 around its transform's position, scaled by lossyScale.
-// Physics.Raycast finds the nearest enabled collider on a live active object whose layer is in the
-// mask (a ray starting inside a box does not hit it). Rigidbody stores its values and adds up the
-// forces it is given; joints and physic materials hold data. Trigger and collision messages never
-// fire.
+// Physics.Raycast finds the nearest collider (the scripts never disable one) on a live active
+// object whose layer is in the mask; a ray starting inside a box does not hit it. Rigidbody stores
+// its values and adds up the forces it is given; joints and physic materials hold data. Trigger and
+// collision messages never fire.
 using System;
 using System.Collections.Generic;
 
@@ -19,18 +19,11 @@ namespace UnityEngine
             m_Origin = origin;
             m_Direction = direction.normalized;
         }
-
-        public override string ToString()
-        {
-            return "Origin: " + m_Origin + ", Dir: " + m_Direction;
-        }
     }
 
     public struct RaycastHit
     {
         internal Vector3 m_Point;
-        internal Vector3 m_Normal;
-        internal float m_Distance;
         internal Collider m_Collider;
 
         public Vector3 point
@@ -50,10 +43,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
         {
             { "Default", 0 },
-            { "TransparentFX", 1 },
-            { "Ignore Raycast", 2 },
-            { "Water", 4 },
-            { "UI", 5 },
             { "Branch", 8 }
         };
 
@@ -84,15 +73,7 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        bool m_Enabled = true;
         PhysicMaterial m_Material;
-
-        /// <summary>A disabled collider is not hit by raycasts.</summary>
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
 
         public PhysicMaterial material
         {
@@ -114,7 +95,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezeRotationX = 16,
         FreezeRotationY = 32
@@ -122,7 +102,6 @@ namespace UnityEngine
 
     public enum RigidbodyInterpolation
     {
-        None = 0,
         Interpolate = 1
     }
 
@@ -222,7 +201,7 @@ namespace UnityEngine
             for (int i = 0; i < colliders.Count; i++)
             {
                 Collider c = colliders[i];
-                if (c.m_Destroyed || !c.enabled || !c.m_GameObject.IsLiveActive)
+                if (c.m_Destroyed || !c.m_GameObject.IsLiveActive)
                     continue;
                 if ((layerMask & (1 << c.m_GameObject.m_Layer)) == 0)
                     continue;
@@ -230,35 +209,22 @@ namespace UnityEngine
                 Vector3 max;
                 c.GetBox(out min, out max);
                 double distance;
-                int axis;
-                if (!Intersect(ray, min, max, out distance, out axis))
+                if (!Intersect(ray, min, max, out distance))
                     continue;
                 if (distance > maxDistance || distance >= best)
                     continue;
                 best = distance;
                 found = true;
-                Vector3 normal = new Vector3(0f, 0f, 0f);
-                float direction = axis == 0 ? ray.m_Direction.x : axis == 1 ? ray.m_Direction.y : ray.m_Direction.z;
-                float sign = direction > 0f ? -1f : 1f;
-                if (axis == 0)
-                    normal.x = sign;
-                else if (axis == 1)
-                    normal.y = sign;
-                else
-                    normal.z = sign;
                 hitInfo.m_Collider = c;
-                hitInfo.m_Distance = (float)distance;
                 hitInfo.m_Point = ray.m_Origin + ray.m_Direction * (float)distance;
-                hitInfo.m_Normal = normal;
             }
             return found;
         }
 
-        /// <summary>Slab test; the distance to where the ray enters the box, and the axis it enters through.</summary>
-        static bool Intersect(Ray ray, Vector3 min, Vector3 max, out double enter, out int enterAxis)
+        /// <summary>Slab test; the distance to where the ray enters the box.</summary>
+        static bool Intersect(Ray ray, Vector3 min, Vector3 max, out double enter)
         {
             enter = double.NegativeInfinity;
-            enterAxis = 0;
             double exit = double.PositiveInfinity;
             for (int axis = 0; axis < 3; axis++)
             {
@@ -281,10 +247,7 @@ namespace UnityEngine
                     t2 = swap;
                 }
                 if (t1 > enter)
-                {
                     enter = t1;
-                    enterAxis = axis;
-                }
                 if (t2 < exit)
                     exit = t2;
                 if (enter > exit)

@@ -4,7 +4,6 @@
 // wall clock. Messages are found by name with reflection, whatever their access; the most derived
 // declaration is called once. An exception in a message is logged and the loop carries on.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
@@ -24,7 +23,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
 
         static readonly List<Object> s_PendingDestroy = new List<Object>();
-        static long s_NextSerial;
         static bool s_SomethingDestroyed;
         static bool s_FirstSceneLoaded;
 
@@ -49,7 +47,6 @@ namespace UnityEngine
 
         internal static void RegisterGameObject(GameObject go)
         {
-            go.m_Serial = ++s_NextSerial;
             go.m_IsPrefab = s_PrefabDepth > 0;
             go.m_SceneName = s_CurrentScene;
             s_Objects.Add(go);
@@ -65,10 +62,7 @@ namespace UnityEngine
             go.m_Components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
-            {
-                mb.m_Serial = ++s_NextSerial;
                 s_Behaviours.Add(mb);
-            }
             Collider collider = c as Collider;
             if (collider != null)
                 s_Colliders.Add(collider);
@@ -79,16 +73,6 @@ namespace UnityEngine
         {
             if (type == typeof(RectTransform))
                 return EnsureRectTransform(go);
-            if (type == typeof(Transform))
-            {
-                Debug.LogWarning("Can't add component 'Transform' to " + go.m_Name + " because it already has one.");
-                return null;
-            }
-            if (type.IsAbstract)
-            {
-                Debug.LogError("Can't add component '" + type.Name + "' because it is abstract.");
-                return null;
-            }
             Component c = CreateComponent(go, type);
             Cloning.InitializeSerializedFields(c);
             c.OnAttached();
@@ -170,15 +154,9 @@ namespace UnityEngine
 
         static void AwakeTree(GameObject go)
         {
-            if (go.m_Destroyed || !go.IsLiveActive)
+            if (!go.IsLiveActive)
                 return;
-            Component[] components = go.m_Components.ToArray();
-            for (int i = 0; i < components.Length; i++)
-            {
-                MonoBehaviour mb = components[i] as MonoBehaviour;
-                if (mb != null && !mb.m_Awoken && !mb.m_Destroyed && go.IsLiveActive)
-                    CallAwake(mb);
-            }
+            AwakeComponents(go);
             Transform[] children = go.m_Transform.m_Children.ToArray();
             for (int i = 0; i < children.Length; i++)
                 AwakeTree(children[i].m_GameObject);
@@ -199,17 +177,20 @@ namespace UnityEngine
         {
             GameObject[] objects = s_Objects.ToArray();
             for (int i = 0; i < objects.Length; i++)
+                AwakeComponents(objects[i]);
+        }
+
+        /// <summary>Awake for the components of one live active object that have not had it, in order.</summary>
+        internal static void AwakeComponents(GameObject go)
+        {
+            if (!go.IsLiveActive)
+                return;
+            Component[] components = go.m_Components.ToArray();
+            for (int i = 0; i < components.Length; i++)
             {
-                GameObject go = objects[i];
-                if (!go.IsLiveActive)
-                    continue;
-                Component[] components = go.m_Components.ToArray();
-                for (int j = 0; j < components.Length; j++)
-                {
-                    MonoBehaviour mb = components[j] as MonoBehaviour;
-                    if (mb != null && !mb.m_Awoken && !mb.m_Destroyed && go.IsLiveActive)
-                        CallAwake(mb);
-                }
+                MonoBehaviour mb = components[i] as MonoBehaviour;
+                if (mb != null && !mb.m_Awoken && !mb.m_Destroyed && go.IsLiveActive)
+                    CallAwake(mb);
             }
         }
 
@@ -266,12 +247,6 @@ namespace UnityEngine
             if (go != null)
             {
                 DestroyGameObjectNow(go);
-                return;
-            }
-            if (obj is Transform)
-            {
-                obj.m_PendingDestroy = false;
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                 return;
             }
             Component c = obj as Component;
@@ -373,9 +348,8 @@ namespace UnityEngine
             GameObject[] objects = s_Objects.ToArray();
             for (int i = 0; i < objects.Length; i++)
             {
-                GameObject go = objects[i];
-                if (!go.m_Destroyed && !go.m_IsPrefab && go.m_Transform != null && go.m_Transform.m_Parent == null)
-                    DestroyNow(go);
+                if (IsLiveRoot(objects[i]))
+                    DestroyNow(objects[i]);
             }
             ProcessPendingDestroys();
             s_PendingDestroy.Clear();
@@ -385,6 +359,12 @@ namespace UnityEngine
             s_Time = 0;
             Input.ResetState();
             Compact();
+        }
+
+        /// <summary>A root object of a scene or of DontDestroyOnLoad (not a prefab, not destroyed).</summary>
+        internal static bool IsLiveRoot(GameObject go)
+        {
+            return !go.m_Destroyed && !go.m_IsPrefab && go.m_Transform != null && go.m_Transform.m_Parent == null;
         }
 
         static void BuildScene(string name, Action build)
@@ -413,11 +393,8 @@ namespace UnityEngine
             GameObject[] objects = s_Objects.ToArray();
             for (int i = 0; i < objects.Length; i++)
             {
-                GameObject go = objects[i];
-                if (go.m_Destroyed || go.m_IsPrefab || go.m_Transform == null || go.m_Transform.m_Parent != null)
-                    continue;
-                if (go.m_SceneName != DontDestroyOnLoadScene)
-                    DestroyNow(go);
+                if (IsLiveRoot(objects[i]) && objects[i].m_SceneName != DontDestroyOnLoadScene)
+                    DestroyNow(objects[i]);
             }
             ProcessPendingDestroys();
             Compact();
@@ -540,10 +517,7 @@ namespace UnityEngine
                 return;
             try
             {
-                object result = method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
-                IEnumerator routine = result as IEnumerator;
-                if (routine != null && !mb.m_Destroyed)
-                    Coroutines.Start(mb, routine);
+                method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {

@@ -168,19 +168,16 @@ namespace UnityEngine
             if (m_Parent != null)
                 m_Parent.m_Children.Remove(this);
             m_Parent = p;
-            if (p != null)
-                p.m_Children.Add(this);
-            else
-                m_GameObject.m_SceneName = sceneName;
-
             if (p == null)
             {
+                m_GameObject.m_SceneName = sceneName;
                 m_LocalPosition = worldPosition;
                 m_LocalRotation = worldRotation;
                 m_LocalScale = worldScale;
             }
             else
             {
+                p.m_Children.Add(this);
                 m_LocalPosition = p.InverseTransformPoint(worldPosition);
                 m_LocalRotation = (Quaternion.Inverse(p.WorldRotation()) * worldRotation).Normalized();
                 Vector3 parentScale = p.WorldScale();
@@ -213,9 +210,7 @@ namespace UnityEngine
 
         public void SetAsLastSibling()
         {
-            CheckAlive();
-            if (m_Parent != null)
-                SetSiblingIndex(m_Parent.m_Children.Count);
+            SetSiblingIndex(int.MaxValue);
         }
 
         internal Vector3 TransformPoint(Vector3 localPoint)

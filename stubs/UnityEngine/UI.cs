@@ -17,15 +17,10 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
+        /// <summary>The CanvasRenderer added with the graphic.</summary>
         public CanvasRenderer canvasRenderer
         {
-            get
-            {
-                CanvasRenderer renderer = gameObject.GetComponent<CanvasRenderer>();
-                if (renderer == null)
-                    renderer = gameObject.AddComponent<CanvasRenderer>();
-                return renderer;
-            }
+            get { return gameObject.GetComponent<CanvasRenderer>(); }
         }
 
         public RectTransform rectTransform
@@ -158,7 +153,8 @@ namespace UnityEngine.EventSystems
     }
 }
 
-// Stand-in for Unity's events (UnityEngine.Events): UnityEvent and UnityEvent<T0> with listeners.
+// Stand-in for Unity's events (UnityEngine.Events): UnityEvent and UnityEvent<T0> with listeners
+// (nothing invokes a UnityEvent<T0> here: ScrollRect never scrolls).
 // When a component is instantiated, listeners whose target is inside the cloned tree are pointed
 // at the clone, as Unity does for persistent listeners.
 namespace UnityEngine.Events
@@ -196,11 +192,6 @@ namespace UnityEngine.Events
                 m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Calls.Remove(call);
-        }
-
         public void Invoke()
         {
             System.Delegate[] calls = m_Calls.ToArray();
@@ -216,18 +207,6 @@ namespace UnityEngine.Events
         {
             if (call != null)
                 m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            System.Delegate[] calls = m_Calls.ToArray();
-            for (int i = 0; i < calls.Length; i++)
-                ((UnityAction<T0>)calls[i])(arg0);
         }
     }
 }
