@@ -413,7 +413,7 @@ public class CraftTab : SerializedMonoBehaviour, IUITab
                {
                    cachedCamera.rect = new Rect(direction * x, 0, 1, 1);
                }
-           }, 1, swtichSpeed).SetEase(Ease.OutExpo).OnComplete(() =>
+           }, 1, swtichSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() =>
            {
                // The tab is deactivated only after the slide finishes.
                activationObject.SetActive(false);
@@ -444,7 +444,7 @@ public class CraftTab : SerializedMonoBehaviour, IUITab
                    // The viewport x moves from direction to 0 as x drops from 1 to 0.
                    cachedCamera.rect = new Rect(Mathf.Lerp(direction, 0, 1 - x), 0, 1, 1);
                }
-           }, 0, swtichSpeed).SetEase(Ease.OutExpo).OnComplete(() =>
+           }, 0, swtichSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() =>
            {
                cachedCamera.enabled = needsCameraViewport;
            });

@@ -249,7 +249,7 @@ public class NavigationButtonsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Slides the bar between the hidden and shown offsetMin over half of animationDuration.
+    /// Slides the bar between the hidden and shown offsets over half of animationDuration.
     /// </summary>
     public void ShowTabs(bool show)
     {
@@ -258,7 +258,7 @@ public class NavigationButtonsController : MonoBehaviour
             DOTween.To(() => 0f, (x) =>
             {
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
-                rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
+                rootRect.offsetMax = Vector2.Lerp(tabsHiddenOffsetMax, tabsShownOffsetMax, x);
             }, 1, 0.5f*animationDuration).SetEase(Ease.OutCubic);
         }
         else
@@ -266,7 +266,7 @@ public class NavigationButtonsController : MonoBehaviour
             DOTween.To(() => 1f, (x) =>
             {
                 rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
-                rootRect.offsetMin = Vector2.Lerp(tabsHiddenOffsetMin, tabsShownOffsetMin, x);
+                rootRect.offsetMax = Vector2.Lerp(tabsHiddenOffsetMax, tabsShownOffsetMax, x);
             }, 0, 0.5f*animationDuration).SetEase(Ease.OutCubic);
         }
     }

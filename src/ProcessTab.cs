@@ -114,7 +114,7 @@ public class ProcessTab : UITab
         // Finishes a running punch first, so repeated punches start from the resting scale and do
         // not stack.
         d.transform.DOComplete();
-        d.transform.DOPunchScale(coinsDrawer.transform.localScale * 0.1f, 0.3f, 10, 1f);
+        d.transform.DOPunchScale(d.transform.localScale * 0.1f, 0.3f, 10, 1f);
     }
 
     public void RefreshExpInstant(int value)

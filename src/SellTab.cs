@@ -422,7 +422,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
     /// </summary>
     public void SelectItem(ItemType itemType, bool isUserGenerated = true)
     {
-        SellItem prevItem = currentSellItem;
+        SellItem prevItem = currentSellParentItem;
         SellItem item = GetItem(itemType);
         
         if (isUserGenerated && currentSellParentItem != null && currentSellParentItem == item && currentSellParentItem.detailsDrawer.isShowed)
@@ -431,7 +431,8 @@ public class SellTab : SerializedMonoBehaviour, IUITab
             return;
         }
 
-        if (prevItem != null && prevItem.needsDrawDetails)
+        // A pop-up shared with the new item stays open and glides to it in Show.
+        if (prevItem != null && prevItem.needsDrawDetails && prevItem.detailsDrawer != item.detailsDrawer)
         {
             prevItem.detailsDrawer.Hide();
         }
@@ -464,6 +465,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
                 currentSellParentItem.detailsDrawer.Hide();
             }
 
+            currentSellParentItem = null;
             SelectItemToSell(item);
         }
     }
@@ -681,7 +683,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
 
             if (needsCameraViewport)
                 cachedCamera.rect = new Rect(direction * x, 0f, 1f, 1f);
-		}, 1f, swtichSpeed).SetEase(Ease.OutExpo).OnComplete(() => {
+		}, 1f, swtichSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() => {
 			activationObject.SetActive(false);
 		});
 	}
@@ -708,7 +710,7 @@ public class SellTab : SerializedMonoBehaviour, IUITab
 
             if (needsCameraViewport)
                 cachedCamera.rect = new Rect(Mathf.Lerp(direction, 0f, 1f - x), 0f, 1f, 1f);
-		}, 0f, swtichSpeed).SetEase(Ease.OutExpo).OnComplete(() => {
+		}, 0f, swtichSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() => {
             cachedCamera.enabled = needsCameraViewport;
         });
 

@@ -142,6 +142,8 @@ public class StorageTab : UITab
     {
         if (show)
         {
+            // A fade-out still running would deactivate the overlay when it ends.
+            shadowMaskImage.DOKill();
             shadowMaskImage.gameObject.SetActive(true);
             // Puts the overlay just below the last sibling, e.g. index 4 of 6, so only the last
             // child draws above it.

@@ -119,10 +119,11 @@ public class UIProcessTree : SerializedMonoBehaviour
                 }
                 
                 GameData.Coins -= curProcess.unlockPrice;
+                // Unlocked at once, so a second click cannot pay again and the save below holds it.
+                curProcess.unlockState = ProcessUnlockState.unlocked;
                 FXManager.instance.SpawnItemEffect(new FXManager.ItemSpawnEffectArgs("-" + curProcess.unlockPrice, coinSprite, coinSpawnAnchor.position, currentNode.uiNode.nodeRootRect.position, new Vector2(0.5f, 1f), 1f, () => {
-                    // The state turns unlocked only when the coin effect completes, so until then
-                    // the node keeps drawing its old state.
-                    curProcess.unlockState = ProcessUnlockState.unlocked;
+                    // The tree is redrawn only when the coin effect completes, so until then the
+                    // node keeps drawing its old state.
                     Refresh();
                     CoroutineManager.instance.RunAction(() => {
                     }, 0.5f);
@@ -168,10 +169,10 @@ public class UIProcessTree : SerializedMonoBehaviour
         // Throws if no node matches the scene's process.
         nodes.Find(x => x.process.processType == currentSceneProcess).uiNode.DrawSelectedState();
 
-        // The outline pops only when the selection changed. previousNode is set only in
-        // TreeNodeClick.
+        // The outline pops only when the selection changed since it last popped.
         if (previousNode != currentNode)
         {
+            previousNode = currentNode;
             selectedNodeOutline.anchoredPosition = currentNode.uiNode.nodeRootRect.anchoredPosition;
             // 7.5% larger than the node, e.g. 200x100 gives 215x107.5.
             selectedNodeOutline.sizeDelta = currentNode.uiNode.nodeRootRect.sizeDelta * 1.075f;

@@ -113,11 +113,12 @@ public class UIStorageListItem : MonoBehaviour
         buttonBody.pivot = new Vector2(0.5f, 1);
 
         // The tween drives a 0 to 1 factor rather than sizeDelta itself, so the width is reread
-        // every frame.
+        // every frame. A collapse still running is dropped first.
+        DOTween.Kill(this);
         DOTween.To(() => { return 0f; }, (x) => {
             this.buttonBody.sizeDelta = new Vector2(this.buttonBody.sizeDelta.x,
                 Mathf.Lerp(mMBodyHeight.x, mMBodyHeight.y, x));
-        }, 1, 0.15f).SetEase(Ease.OutExpo);
+        }, 1, 0.15f).SetEase(Ease.OutExpo).SetTarget(this);
 
         // As the last sibling, the expanded body draws over its neighbours.
         mainItemTransform.SetSiblingIndex(mainItemTransform.parent.childCount - 1);
@@ -127,10 +128,11 @@ public class UIStorageListItem : MonoBehaviour
     public void Shrink()
     {
         state = State.normal;
+        DOTween.Kill(this);
         DOTween.To(() => { return 1f; }, (x) => {
             this.buttonBody.sizeDelta = new Vector2(this.buttonBody.sizeDelta.x,
                 Mathf.Lerp(mMBodyHeight.x, mMBodyHeight.y, x));
-        }, 0, 0.15f).SetEase(Ease.OutExpo).OnComplete(() => {
+        }, 0, 0.15f).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() => {
             // Pivot and position are restored only once the collapse ends. Doing it earlier would
             // shift the body while it is still tall.
             buttonBody.pivot = new Vector2(0.5f, 0.5f);

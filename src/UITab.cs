@@ -47,7 +47,7 @@ public class UITab : MonoBehaviour, IUITab
             {
                 cachedCamera.rect = new Rect(direction*x, 0, 1, 1);
             }
-        }, 1, switchSpeed).SetEase(Ease.OutExpo).OnComplete(() =>
+        }, 1, switchSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() =>
         {
             activationObject.SetActive(false);
         });
@@ -81,7 +81,7 @@ public class UITab : MonoBehaviour, IUITab
             {
                 cachedCamera.rect = new Rect(Mathf.Lerp(direction, 0, 1-x), 0, 1, 1);
             }
-        }, 0, switchSpeed).SetEase(Ease.OutExpo).OnComplete(() =>
+        }, 0, switchSpeed).SetEase(Ease.OutExpo).SetTarget(this).OnComplete(() =>
         {
             // Tabs without a viewport leave the shared camera disabled at the end.
             cachedCamera.enabled = needsCameraViewport;

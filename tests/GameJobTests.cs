@@ -90,7 +90,8 @@ public class ProductionJobTests
     public void AutomatedProduction_BranchedLogsArriveAndAreCut_StorageRowsShowAndExpand()
     {
         HostRun run = HostRun.Run("wait 0.1\ntap NavStorage\nwait 0.6\nshow\ntap GetBranchedLogRow\nwait 0.3\nshow\n"
-            + "tap StorageShadow\nwait 0.3\nshow\nwait 5.4\nshow\nwait 3.2\nshow");
+            + "tap StorageShadow\nwait 0.3\nshow\nwait 5.4\nshow\nwait 3.2\nshow\n"
+            + "tap GetBranchedLogRow\nwait 0.3\nwhere GetBranchedLogRow\ntap GetBranchedLogRow\ntap GetBranchedLogRow\nwait 0.3\nwhere GetBranchedLogRow");
         ShowBlock rows = run.Show(0);
         Assert.Equal(new[] { "1200 / h", "600 / h" }, rows.Texts("Speed"));
         Assert.Equal(new[] { "0", "10" }, new[] { rows.Text("Out_BRANCHED_LOG/CapacityGroup/Count"), rows.Text("Out_BRANCHED_LOG/CapacityGroup/Capacity") });
@@ -115,6 +116,9 @@ public class ProductionJobTests
         Assert.Equal("1", cut.Text("Out_LOG/CapacityGroup/Count"));
         Assert.Equal(cut.Stock("BRANCH").ToString(), cut.Text("Out_BRANCH/CapacityGroup/Count"));
         Assert.Equal(cut.Stock("BRANCH").ToString(), cut.Text("Out_BRANCH/" + wood));
+        // Shrunk and expanded again before the shrink ends: the row stands where an expanded row stands.
+        string[] expanded = run.Lines().Where(l => l.StartsWith("where GetBranchedLogRow ")).ToArray();
+        Assert.Equal(expanded[0], expanded[1]);
     }
 }
 
@@ -124,13 +128,18 @@ public class ShellJobTests
     public void NavigationBar_TapASegment_SlidesItsTabInAndThePreviousOneOut()
     {
         HostRun run = HostRun.Run("wait 0.1\ntap NavSell\nwait 0.1\nshow\nwait 0.6\nshow\ntap NavCraft\nwait 0.7\nshow\n"
-            + "tap NavStorage\nwait 0.7\nshow\ntap NavProcess\nwait 0.7\nshow");
+            + "tap NavStorage\nwait 0.7\nshow\ntap NavProcess\nwait 0.7\nshow\n"
+            + "console putitem BRANCHED_LOG OAK 3\nwhere NavMain\ntap StartButton\nwhere NavMain\nwait 1\nwhere NavMain");
         // Mid-slide both tabs are on screen; the previous one goes when its slide ends.
         Assert.Equal(("Sell", "Start"), (run.Show(0).Text("SellButton/Label"), run.Show(0).Text("StartButton/Label")));
         Assert.Equal(("Sell", null), (run.Show(1).Text("SellButton/Label"), run.Show(1).Text("StartButton/Label")));
         Assert.Equal(("Craft", null), (run.Show(2).Text("CraftButton/Label"), run.Show(2).Text("SellButton/Label")));
         Assert.Equal(("GET_BRANCHED_LOG", null), (run.Show(3).Text("GetBranchedLogRow/Drawer/Title"), run.Show(3).Text("CraftButton/Label")));
         Assert.Equal(("Start", null), (run.Show(4).Text("StartButton/Label"), run.Show(4).Text("GetBranchedLogRow/Drawer/Title")));
+        // A started process slides the bar out of sight: part of the way a frame later, 200 lower at the end.
+        int[] bar = run.Lines().Where(l => l.StartsWith("where NavMain ")).Select(l => int.Parse(l.Split(' ')[3])).ToArray();
+        Assert.InRange(bar[1], bar[0] - 199, bar[0] - 1);
+        Assert.Equal(bar[0] - 200, bar[2]);
     }
 
     [Fact]
@@ -196,6 +205,8 @@ public class EconomyJobTests
         Assert.Equal((86, 0), (coal.Coins, coal.Stock("COAL")));
         Assert.Equal("86", coal.Text("CoinsText"));
         Assert.Equal(("10", null), (coal.Text("SellSlot0/Count"), coal.Text("SellSlot1/Count")));
+        // The species pop-up closed when coal was chosen and stays closed; the sold-out panel is cleared.
+        Assert.Equal(("0x", "0", null), (coal.Text("SellCountText"), coal.Text("SellPriceText"), coal.Text("SellWoodOAK/Count")));
     }
 
     [Fact]

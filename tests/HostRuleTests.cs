@@ -87,7 +87,7 @@ public class TradeRuleTests
             + "console putitem BRANCH OAK 5\nconsole addv COINS -60\ntap TreeUnlockButton\nwait 0.3\nshow\n"
             + "console putitem LOG OAK 3\nconsole putitem SHORT_LOG OAK 4\nconsole addv COINS 160\n"
             + "tap NodeCUT_SHORT_LOG\nwait 0.3\ntap TreeUnlockButton\nwait 0.3\nshow\n"
-            + "tap NodeCUT_LOG\nwait 0.3\ntap TreeUnlockButton\nwait 0.3\nshow\nwait 1\nshow");
+            + "tap NodeCUT_LOG\nwait 0.3\nconsole putitem BRANCH OAK 5\ntap TreeUnlockButton\ntap TreeUnlockButton\nwait 0.3\nshow\nwait 1\nshow");
         // Level 2 and 150 coins, but no branches.
         ShowBlock components = run.Show(0);
         Assert.Equal((2, 150, 0), (components.Level, components.Coins, components.Stock("BRANCH")));
@@ -99,9 +99,10 @@ public class TradeRuleTests
         ShowBlock level = run.Show(2);
         Assert.Equal(("LVL 3", "200", "3/3", "4/4"), (level.Text("TreeRequiredLevel"), level.Text("TreeUnlockPrice"), level.Text("UnlockComponent0/Count"), level.Text("UnlockComponent1/Count")));
         Assert.Equal((250, 3, 4), (level.Coins, level.Stock("LOG"), level.Stock("SHORT_LOG")));
-        // CUT_LOG: everything met, coins and branches taken at once ...
+        // CUT_LOG: everything met, coins and branches taken at once, and once only for a second
+        // click while the coins fly, though enough is there to pay twice ...
         ShowBlock paid = run.Show(3);
-        Assert.Equal((150, 0, 4), (paid.Coins, paid.Stock("BRANCH"), paid.Stock("SHORT_LOG")));
+        Assert.Equal((150, 5, 4), (paid.Coins, paid.Stock("BRANCH"), paid.Stock("SHORT_LOG")));
         Assert.Equal(("LVL 2", null), (paid.Text("NodeCUT_LOG/LevelRequired"), paid.Text("GoToProcessButton/Label")));
         // ... and the node is drawn unlocked once the coin flight lands.
         ShowBlock drawn = run.Show(4);

@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening.TweenSettingsExtensions and TweenExtensions): the chained
-// settings (SetEase, SetDelay, SetLoops, OnComplete, OnUpdate) and IsActive/Kill on a tween.
+// settings (SetEase, SetDelay, SetLoops, SetTarget, OnComplete, OnUpdate) and IsActive/Kill on a tween.
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -19,6 +19,13 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             t.delay = delay;
+            return t;
+        }
+
+        /// <summary>Sets the target that DOTween.Kill and DOTween.Complete find the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            t.target = target;
             return t;
         }
 
