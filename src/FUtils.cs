@@ -185,6 +185,8 @@ public class FUtils : SinglentonMonoBehaviour<FUtils> {
                     didSucceed = true;
                 }
             }
+
+            req.Dispose();
         }
                 
         onCheckComplete?.Invoke(didSucceed, realTime);
@@ -204,6 +206,7 @@ public class FUtils : SinglentonMonoBehaviour<FUtils> {
 
         // Any request error reports false, not only a missing network.
         var hasInternet = req.error == null;
+        req.Dispose();
 
         onCheckComplete?.Invoke(hasInternet);
 

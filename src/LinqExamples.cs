@@ -54,7 +54,7 @@ public class LinqExamples : MonoBehaviour
     private void LoadDataFromPlayerPrefs()
     {
         Dog dog1 = JsonUtility.FromJson<Dog>(EncryptedPlayerPrefs.GetString("dog1"));
-        Debug.Log("Dog1 " + dog1.ToString());
+        Debug.Log("Dog1 " + dog1);
     }
 
     private void Example1()

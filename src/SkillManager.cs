@@ -30,7 +30,7 @@ public class SkillManager : SerializedMonoBehaviour
     public void LoadData()
     {
         int eLevel = GameData.ExpLevel;
-        eLevel = Mathf.Clamp(eLevel, 1, skillLevels.Length+1);
+        eLevel = Mathf.Clamp(eLevel, 1, skillLevels.Length);
         currentSkillLevel = skillLevels[eLevel - 1];
         GameData.OnExpChanged += OnExpChanged;
     }
@@ -94,7 +94,7 @@ public class SkillManager : SerializedMonoBehaviour
         Debug.LogError("Apply");
         SkillLevel prevSkillLevel = currentSkillLevel;
         int eLevel = currentSkillLevel.targetLevel;
-        eLevel = Mathf.Clamp(eLevel, 1, skillLevels.Length + 1);
+        eLevel = Mathf.Clamp(eLevel, 1, skillLevels.Length);
         currentSkillLevel = skillLevels[eLevel - 1];
         GameData.ExpLevel = eLevel;
         GameData.instance.SaveAllData();

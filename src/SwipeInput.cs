@@ -104,8 +104,7 @@ public class SwipeInput : MonoBehaviour
     SwipeDirection GetSwipeDirection(Vector2 direction)
     {
         // The angle from up is 0 to 180 on either side, so the sign of x picks the side. Each
-        // sector is 45 degrees wide. x equal to 0 takes the left branch, and exactly 180 stays
-        // None.
+        // sector is 45 degrees wide. x equal to 0 takes the left branch, and exactly 180 is Down.
         float a = Vector2.Angle(Vector2.up, direction.normalized);
         SwipeDirection dir = SwipeDirection.None;
         if(direction.x > 0)
@@ -114,7 +113,7 @@ public class SwipeInput : MonoBehaviour
             else if (a < 67.5) dir = SwipeDirection.UpRight;
             else if (a < 112.5) dir = SwipeDirection.Right;
             else if (a < 157.5) dir = SwipeDirection.DownRight;
-            else if (a < 180) dir = SwipeDirection.Down;
+            else if (a <= 180) dir = SwipeDirection.Down;
         }
         else
         {
@@ -122,7 +121,7 @@ public class SwipeInput : MonoBehaviour
             else if (a < 67.5) dir = SwipeDirection.UpLeft;
             else if (a < 112.5) dir = SwipeDirection.Left;
             else if (a < 157.5) dir = SwipeDirection.DownLeft;
-            else if (a < 180) dir = SwipeDirection.Down;
+            else if (a <= 180) dir = SwipeDirection.Down;
         }
 
         return dir;

@@ -11,6 +11,8 @@ using UnityEngine.UI;
 /// </summary>
 public class TSUnlockProcess : TutorialStageBase
 {
+    Coroutine goToProcessMaskAction;
+
     public override void Initialize()
     {
         base.Initialize();
@@ -85,8 +87,8 @@ public class TSUnlockProcess : TutorialStageBase
         GameCanvas.instance.content.processTree.OnUnlockProcessButtonClick -= OnUnlockProcessButtonClick;
         GameCanvas.instance.content.processTree.OnGoToProcess += OnGoToProcess;
 
-        CoroutineManager.instance.RunAction(()=> {
-            // Shown 1.6 s after the unlock click.
+        goToProcessMaskAction = CoroutineManager.instance.RunAction(()=> {
+            // Shown 1.6 s after the unlock click, unless the player has gone to the process by then.
             TutorialManager.instance.CreateMaskAt(new TutorialManager.TutorialMaskArgs(
                 GameCanvas.instance.content.processTree.goToProcessButton.position,
                 new Vector2(250, 250),
@@ -98,6 +100,7 @@ public class TSUnlockProcess : TutorialStageBase
 
     void OnGoToProcess() {
         GameCanvas.instance.content.processTree.OnGoToProcess -= OnGoToProcess;
+        CoroutineManager.instance.Stop(goToProcessMaskAction);
 
         TutorialManager.instance.HideMask();
 

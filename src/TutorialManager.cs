@@ -161,7 +161,7 @@ public class TutorialManager : MonoBehaviour
         // Indexed by MaskTextAlignment: RIGHT 0, TOP 1, LEFT 2, BOTTOM 3. It needs four holders.
         var maskText = maskTextHolders[(int)args.textAlignment];
 
-        if (maskText != lastUsedText) {
+        if (lastUsedText != null && maskText != lastUsedText) {
             // Only one caption stays visible, so the previous one fades when the alignment
             // changes.
             lastUsedText.DOFade(0, 0.3f);
@@ -169,6 +169,8 @@ public class TutorialManager : MonoBehaviour
 
         if (!maskIsShown)
         {
+            // A hide still fading out would deactivate the mask when it completes.
+            DOTween.Kill(maskBackgroundImage);
             maskRect.gameObject.SetActive(true);
             // Starts transparent and fades to the alpha read in Initialize, so the dim level comes
             // from the scene setup.

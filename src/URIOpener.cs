@@ -18,5 +18,12 @@ public static class URIOpener
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject> ("currentActivity");
 
         currentActivity.Call ("startActivity", intentObject);
+
+        currentActivity.Dispose();
+        unity.Dispose();
+        intentObject.Dispose();
+        intentClass.Dispose();
+        uriObject.Dispose();
+        uriClass.Dispose();
     }
 }

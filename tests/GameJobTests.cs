@@ -38,7 +38,8 @@ public class StartJobTests
         Assert.Equal("Start", s.Text("StartButton/Label"));
         foreach (string item in new[] { "BRANCHED_LOG", "LOG", "BRANCH", "SHORT_LOG", "BILLET", "DEBARKED_LOG", "COAL" })
             Assert.Equal(0, s.Stock(item));
-        Assert.DoesNotContain(run.Lines(), l => l.StartsWith("Error:"));
+        // The tutorial's first mask fades no caption (none was used yet), so no tween fails either.
+        Assert.DoesNotContain(run.Lines(), l => l.StartsWith("Error:") || l.StartsWith("Warning:"));
         Assert.Equal(0, run.ExitCode);
     }
 
@@ -308,6 +309,19 @@ public class TutorialJobTests
 
         HostRun again = HostRun.Run("wait 1\nshow", run.DataPath);
         Assert.DoesNotContain(again.Show().Screen, l => l.Contains("/Tutorial/"));
+    }
+
+    [Fact]
+    public void Tutorial_GoToProcessBeforeItsMaskShows_NoMaskLeftBehind()
+    {
+        HostRun run = HostRun.Run("wait 0.6\n" + BranchSwipes.StartAndSwipe(3).Replace("wait 0.7\n", "wait 0.1\n")
+            + "console addv EXP 10\nwait 2.4\ntap SkillRiseCloseButton\nwait 1.2\ntap SuspendButton\nwait 0.6\n"
+            + "tap SwitchButton\nwait 0.7\ntap NodeCUT_LOG\nwait 0.5\nconsole putitem BRANCH OAK 5\ntap TreeUnlockButton\nwait 1.2\n"
+            + "tap GoToProcessButton\nwait 1\nshow");
+        // Gone to the process 1.2 s after the unlock click, before the mask pointing at the button.
+        ShowBlock scene = run.Show();
+        Assert.Equal("Start", scene.Text("StartButton/Label"));
+        Assert.DoesNotContain(scene.Screen, l => l.Contains("/Tutorial/"));
     }
 }
 

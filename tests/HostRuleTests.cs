@@ -31,6 +31,17 @@ public class SkillRuleTests
         Assert.Equal(("x0", null), (craft.Text("CraftItemBILLET/Count"), craft.Text("CraftItemBILLET/LevelRequired")));
         Assert.Equal(("x4", "0/1"), (craft.Text("CraftResultCount"), craft.Text("CraftComponent0/Count")));
     }
+
+    [Fact]
+    public void LevelUp_DialogClosedBeforeTheNextLevelIsRaised_ClosingRaisesThatLevel_NoneSkipped()
+    {
+        // The level-2 dialog opens about 1.1 s after the exp lands; it is closed before exp 45
+        // raises level 3 by itself, so the close raises it.
+        HostRun run = HostRun.Run("console addv EXP 45\nwait 1.2\ntap SkillRiseCloseButton\nwait 1\nshow");
+        ShowBlock s = run.Show();
+        Assert.Equal((3, 45, 200), (s.Level, s.Exp, s.Coins));
+        Assert.Equal(("3", "+150"), (s.Text("SkillRiseLevel"), s.Text("CoinsRewardText")));
+    }
 }
 
 public class TradeRuleTests

@@ -61,6 +61,25 @@ public class ProgressRulesTests
     }
 
     [Fact]
+    public void SkillLevel_SavedLevelPastTheLastDefined_LoadsTheLastLevel()
+    {
+        SkillManager m = new UnityEngine.GameObject("Skills").AddComponent<SkillManager>();
+        m.skillLevels = new[] { new SkillLevel { level = 1, targetLevel = 2 }, new SkillLevel { level = 2, targetLevel = 3 } };
+        int saved = GameData.ExpLevel;
+        GameData.ExpLevel = 3;
+        try
+        {
+            m.LoadData();
+            Assert.Equal(2, m.currentSkillLevel.level);
+        }
+        finally
+        {
+            GameData.OnExpChanged -= m.OnExpChanged;
+            GameData.ExpLevel = saved;
+        }
+    }
+
+    [Fact]
     public void Achievement_OnePendingClaimAtATime_ClaimingMovesToTheNextStar_Saved()
     {
         string previous = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
