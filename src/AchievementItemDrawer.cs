@@ -54,12 +54,14 @@ public class AchievementItemDrawer : MonoBehaviour
 
     void Update()
     {
-        // The U key fires a star flight for the COLLECT_LOG row only, with star index 1, without
-        // touching isClaimingReward.
+#if UNITY_EDITOR
+        // In the editor only, the U key fires a star flight for the COLLECT_LOG row, with star
+        // index 1, without touching isClaimingReward.
         if (Input.GetKeyDown(KeyCode.U) && type == Achievement.COLLECT_LOG)
         {
             SpawnClaimEffect(1);
         }
+#endif
     }
 
     /// <summary>

@@ -36,9 +36,9 @@ public class AchievementPopup : MonoBehaviour
         // maxValue of zero gives a division by zero in float, so the bar gets infinity or NaN.
         progressBar.SetValueInstant((float)args.startValue / (float)args.maxValue);
 
-        // Completing earlier tweens first lets a new Show start from their final state instead of
-        // blending with them.
-        DOTween.Kill(this, true);
+        // Killing the earlier slide tweens, without their callbacks, keeps them from blending with
+        // the new ones and from ending the new popup early.
+        DOTween.Kill(popupRoot);
         DOTween.Kill(progressBarTextT.transform, true);
 
         string textAdditionalString = "/" + args.maxValue;

@@ -45,9 +45,11 @@ public class CraftableItemDrawer : MonoBehaviour
 
     private void Update()
     {
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.E))
         {
-            // The E key steps through the states and wraps back to none after value 3.
+            // In the editor only, the E key steps through the states and wraps back to none after
+            // value 3.
             state++;
             if ((int)state > 3)
             {
@@ -56,6 +58,7 @@ public class CraftableItemDrawer : MonoBehaviour
 
             DrawState(state);
         }
+#endif
     }
 
     /// <summary>
@@ -116,5 +119,6 @@ public class CraftableItemDrawer : MonoBehaviour
         DOTween.Kill(lockRect, true);
         DOTween.Kill(lockGroup);
         DOTween.Kill(itemCountText);
+        DOTween.Kill(itemLevelRequiredText);
     }
 }

@@ -15,6 +15,7 @@ public class IGNDialogHeroTween : IGNDialogBaseTween
     public Animator woodmanAnimator;
 
     private float lastMuscleAnimationTime;
+    private Vector2 woodmanStartAnchorPos;
 
     void Update()
     {
@@ -40,6 +41,7 @@ public class IGNDialogHeroTween : IGNDialogBaseTween
 
     public override void Awake()
     {
+        woodmanStartAnchorPos = woodmanRect.anchoredPosition;
         SetDialogInitialState();
     }
     
@@ -49,8 +51,8 @@ public class IGNDialogHeroTween : IGNDialogBaseTween
         
         var canvasSize = FUtils.ActualCanvasSize();
         woodmanRect.DOScale(new Vector3(0, 0, 0), 0.3f).SetEase(Ease.InBack);
-        // Closing returns both rects to the position SetDialogInitialState uses, so the next open
-        // starts from there.
+        // Closing moves both rects down to the position SetDialogInitialState gives the window; the
+        // next open moves them back up.
         woodmanRect.DOAnchorPos(new Vector2(0, -(canvasSize.y * 0.5f)), 0.3f).SetEase(Ease.InBack);
 
         windowRect.DOAnchorPos(new Vector2(0, -(canvasSize.y * 0.5f)), 0.3f).SetEase(Ease.InBack);
@@ -68,12 +70,13 @@ public class IGNDialogHeroTween : IGNDialogBaseTween
         // Resting height scales with the canvas: a 1920-high canvas gives about -330.7.
         windowRect.DOAnchorPos(new Vector2(0, -0.17226562f * canvasSize.y), 0.3f).SetEase(Ease.OutSine);
 
-        // The character starts 0.15 s after the window. Its rotation is snapped to -90 on every
-        // open, so it always swings up to -10.
+        // The character starts 0.15 s after the window and returns to where it stood at Awake. Its
+        // rotation is snapped to -90 on every open, so it always swings up to -10.
         CoroutineManager.instance.RunAction(() =>
         {
             woodmanRect.rotation = Quaternion.Euler(0, 0, -90);
             woodmanRect.DOScale(new Vector3(1, 1, 1), 0.2f).SetEase(Ease.OutSine);
+            woodmanRect.DOAnchorPos(woodmanStartAnchorPos, 0.2f).SetEase(Ease.OutSine);
             woodmanRect.DORotate(new Vector3(0, 0, -10f), 0.45f, RotateMode.Fast).SetEase(Ease.OutSine);
         }, 0.15f);
 

@@ -12,6 +12,7 @@ public interface IItemStock
     int GetAmount(object args = null);
     bool IsItemTypeOf(Type t);
     void AddListener(Action<StockChangedEvent> e);
+    void RemoveListener(Action<StockChangedEvent> e);
     ItemPickResult Pick(int amount, object args);
     ItemPutResult Put(int amount, object args);
     ItemPickResult CheckPick(int amount, object args);

@@ -75,6 +75,8 @@ public class ProcessResourcesDrawer : MonoBehaviour
         /// s after the slide starts.
         /// </summary>
         public void ShowNoResources(int count) {
+            // A pending hide would deactivate the badge when its slide ends.
+            noResourcesGroup.DOKill();
             noResourcesIsShown = true;
             noResourcesGroup.gameObject.SetActive(true);
             noResourcesGroup.anchoredPosition = new Vector2(-1100, startNoResourcesAnchPos.y);
@@ -197,7 +199,8 @@ public class ProcessResourcesDrawer : MonoBehaviour
                     drawGroups[i].HideNoResources();
                 }
 
-                // Each call adds OnStockValueChanged to the stock of every shown item.
+                // Each shown item's stock holds OnStockValueChanged once, however often this runs.
+                GameData.instance.GetItemStock(r.items[i].itemType).RemoveListener(OnStockValueChanged);
                 GameData.instance.GetItemStock(r.items[i].itemType).AddListener(OnStockValueChanged);
             }
             else
@@ -277,7 +280,7 @@ public class ProcessResourcesDrawer : MonoBehaviour
             if (drawGroups[i].itemType == itemType)
             {
                 currentResourceLack = resourcesLack.Find(x => x.itemType == drawGroups[i].itemType);
-                drawGroups[i].isFilled = GameData.instance.GetItemStock(itemType).GetCapacity() == GameData.instance.GetItemStock(itemType).GetAmount();
+                drawGroups[i].isFilled = GameData.instance.GetItemStock(itemType).GetCapacity() == GameData.instance.GetItemStock(itemType).GetAmount() && GameData.instance.GetItemStock(itemType).GetAmount() != 0;
                 drawGroups[i].isEnoughResources = currentResourceLack == null ? true : currentResourceLack.IsEnoughToStart;
 
                 // The old text is compared before it is overwritten, so the punch runs only when

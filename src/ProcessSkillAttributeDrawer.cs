@@ -20,7 +20,7 @@ public class ProcessSkillAttributeDrawer : SkillAttributeDrawer {
     public override void Draw (object _attribute) {
         attribute = (ProcessSkillRiseAttribute)_attribute;
 
-        // Only these four process types map to a node; for any other type node stays null.
+        // Only these four process types map to a node; any other type shows none.
         ProcessTreeNode node = null;
 
         if(attribute.processType == ProcessType.CUT_LOG) {
@@ -31,6 +31,10 @@ public class ProcessSkillAttributeDrawer : SkillAttributeDrawer {
             node = debarkingProcess;
         } else if(attribute.processType == ProcessType.FURNACE_COAL) {
             node = furnaceCoalProcess;
+        }
+
+        if(node == null) {
+            return;
         }
 
         node.gameObject.SetActive(true);

@@ -145,7 +145,8 @@ public class UIAnimButton : UIButton
                 });
             }
             
-            // Restores the size that a previous hide shrank to zero.
+            // Stops a running hide and restores the size that a previous hide shrank to zero.
+            rootRect.DOKill();
             rootRect.localScale = startLocalScale;
         } else 
         {

@@ -122,10 +122,12 @@ public class UIButton : SimpleButton
         if (state == UIButtonState.pressed) 
         {
 
-            // When released over the button, the state stays pressed here and OnPointerClick moves
-            // it to hovered.
+            // When released over the button, the state moves to hovered and the up event fires
+            // here, also when OnPointerClick then refuses the click.
             if (cursorIsHovered)
             { 
+                state = UIButtonState.hovered;
+                OnUpEvent?.Invoke(eventData);
                 return;
             }
 

@@ -138,12 +138,15 @@ public class ShellJobTests
     {
         HostRun run = HostRun.Run("wait 0.1\ntap SettingsButton\nwait 0.4\nshow\ntap SettingsLinkButton\ntap SettingsCloseButton\nwait 0.5\n"
             + "tap OrdersButton\nwait 0.4\nshow\ntap OrdersCloseButton\nwait 0.5\n"
-            + "tap WoodmanButton\nwait 0.4\nshow\ntap WoodmanCloseButton\nwait 0.5\n"
+            + "tap WoodmanButton\nwait 0.4\nshow\nwhere WoodmanCharacter\nkey Keypad8\nwait 0.4\nkey Keypad7\nwait 0.6\nwhere WoodmanCharacter\n"
+            + "tap WoodmanCloseButton\nwait 0.5\n"
             + "tap AchievementsButton\nwait 0.4\nshow\ntap AchievementsCloseButton\nwait 0.5\nshow");
         Assert.Equal("Settings", run.Show(0).Text("SettingsTitle"));
         Assert.Equal(1, run.Count("[Device] startActivity action=android.intent.action.VIEW uri=https://game-server.example/privacy"));
         Assert.Equal("Orders", run.Show(1).Text("OrdersTitle"));
         Assert.Equal("Woodman", run.Show(2).Text("WoodmanTitle"));
+        // Closed and opened again from the keypad, the character is back where it stood.
+        Assert.Single(run.Lines().Where(l => l.StartsWith("where WoodmanCharacter ")).Distinct());
         Assert.Equal("Achievements", run.Show(3).Text("AchievementsTitle"));
         Assert.Equal(new[] { "Lumberjack", "Pruner", "Sawyer", "Chopper", "Stoker" }, run.Show(3).Texts("AchievementHeadline"));
         // Each dialog closed before the next opened: one title on screen at a time.
@@ -203,7 +206,7 @@ public class EconomyJobTests
     {
         HostRun run = HostRun.Run("console putitem LOG BIRCH 3\nconsole putitem SHORT_LOG OAK 2\ntap NavCraft\nwait 0.6\nshow\n"
             + "tap CraftItemSHORT_LOG\ntap CraftPlus\nwait 0.2\nshow\ntap CraftButton\nwait 1.2\nshow\n"
-            + "tap CraftItemBILLET\nwait 0.2\nshow");
+            + "tap CraftItemBILLET\nwait 0.2\nshow\nkey E\nwait 0.4\nshow");
         ShowBlock open = run.Show(0);
         Assert.Equal(("x0", "x2", "LVL 3"), (open.Text("CraftItemCOAL/Count"), open.Text("CraftItemSHORT_LOG/Count"), open.Text("CraftItemBILLET/LevelRequired")));
         // Short logs: 2 from 1 log; a batch of 2 needs 2 logs.
@@ -216,6 +219,8 @@ public class EconomyJobTests
         ShowBlock locked = run.Show(3);
         Assert.Equal(("1/2", "LVL 3"), (locked.Text("CraftComponent0/Count"), locked.Text("CraftItemBILLET/LevelRequired")));
         Assert.Equal(0, locked.Stock("BILLET"));
+        // The E key draws no recipe in another state.
+        Assert.Equal("LVL 3", run.Show(4).Text("CraftItemBILLET/LevelRequired"));
     }
 }
 
@@ -268,7 +273,7 @@ public class AchievementsJobTests
         Assert.Equal(("Pruner", "5/5"), (popup.Text("PopupHeader"), popup.Text("PopupProgressText")));
         Assert.Equal(1, popup.Stock("LOG"));
 
-        HostRun run = HostRun.Run("wait 0.5\ntap AchievementsButton\nwait 0.4\nshow\ntap ClaimButton\nwait 2\nshow", cut.DataPath);
+        HostRun run = HostRun.Run("wait 0.5\ntap AchievementsButton\nwait 0.4\nshow\ntap ClaimButton\nwait 2\nshow\nkey U\nwait 2\nshow", cut.DataPath);
         ShowBlock rows = run.Show(0);
         Assert.Equal("2", rows.Text("AchievementsBadgeValue"));
         Assert.Equal(new[] { "Collect logs: 1", "Cut branches: 5", "Saw logs: 1", "Chop short logs: 1", "Burn coal: 1" }, rows.Texts("AchievementDescription"));
@@ -280,6 +285,8 @@ public class AchievementsJobTests
         Assert.Equal("Collect logs: 5", claimed.Texts("AchievementDescription")[0]);
         Assert.Equal(new[] { "1/5", "0/1", "0/1", "0/1" }, claimed.Texts("ProgressText"));
         Assert.Single(claimed.Texts("ClaimButton/Label"));
+        // The U key grants nothing.
+        Assert.Equal((claimed.Coins, claimed.Exp, claimed.Gems), (run.Show(2).Coins, run.Show(2).Exp, run.Show(2).Gems));
     }
 }
 
