@@ -186,6 +186,10 @@ public class BilletLog : MonoBehaviour
                             return false;
                         }
 
+                        // The billets just outside the run become the ends of the remaining
+                        // group, wherever the run lies in the ring.
+                        Billet outerLeft = angleMatches[0].leftNeighbour;
+                        Billet outerRight = angleMatches[angleMatches.Count - 1].rightNeighbour;
                         angleMatches[angleMatches.Count - 1].rightNeighbour = null;
                         angleMatches[0].leftNeighbour = null;
 
@@ -196,8 +200,8 @@ public class BilletLog : MonoBehaviour
                         {
                             oldGroupBillets.Remove(angleMatches[i1]);
                         }
-                        oldGroupBillets[oldGroupBillets.Count - 1].rightNeighbour = null;
-                        oldGroupBillets[0].leftNeighbour = null;
+                        if (outerLeft != null) outerLeft.rightNeighbour = null;
+                        if (outerRight != null) outerRight.leftNeighbour = null;
 
                         // A group of one cannot be cut again, and SetActiveGroup also rejects it;
                         // it is moved to the Default layer.

@@ -115,13 +115,14 @@ public class BranchCutter : MonoBehaviour
 
         cutHandler.EndCutLine();
 
-        // The log turns to physics after a delay of 1. The null check covers SuspendProcess
-        // clearing currentLog in the meantime.
+        // The finished log turns to physics after a delay of 1, unless SuspendProcess or
+        // CollectLog has already done so in the meantime.
+        BranchedLog finishedLog = currentLog;
         CoroutineManager.instance.RunAction(() =>
         {
-            if (currentLog != null)
+            if (finishedLog != null && finishedLog.logState != LogState.physics)
             {
-                currentLog.TurnToPhysicsLog();
+                finishedLog.TurnToPhysicsLog();
             }
         }, 1);
 

@@ -88,9 +88,9 @@ public class BranchedLogGenerator : MonoBehaviour
             branchesCatalog.RemoveAt(randomBranchPos);
 
             Branch branch = Instantiate(dataToGenerate.branchePrefabs[Random.Range(0, dataToGenerate.branchePrefabs.Length)],
-                lastGeneratedLog.transform.position + lastGeneratedLog.transform.forward * randomBranchLongitude + Quaternion.Euler(randomBranchAngle, 0f, 0f) * (
-                lastGeneratedLog.transform.right * dataToGenerate.logRadius),
-                Quaternion.FromToRotation(Quaternion.Euler(-randomBranchAngle + 180f, 0f, 0f) * lastGeneratedLog.transform.right, lastGeneratedLog.transform.right));
+                lastGeneratedLog.transform.position + lastGeneratedLog.transform.forward * randomBranchLongitude + lastGeneratedLog.transform.rotation * Quaternion.Euler(0f, 0f, randomBranchAngle) * (
+                Vector3.right * dataToGenerate.logRadius),
+                Quaternion.FromToRotation(lastGeneratedLog.transform.rotation * Quaternion.Euler(0f, 0f, -randomBranchAngle + 180f) * Vector3.right, lastGeneratedLog.transform.right));
 
             branch.transform.SetParent(lastGeneratedLog.rootT);
             branch.Initialize(lastGeneratedLog);

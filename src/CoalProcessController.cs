@@ -272,7 +272,7 @@ public class CoalProcessController : MonoBehaviour, IProcessController
     {
         // A successful Pick removes the billets from stock here, so a check that succeeds already
         // consumes the input.
-        if (billetStock.GetAmount(WoodType.ALL) > inputBilletsCount)
+        if (billetStock.GetAmount(WoodType.ALL) >= inputBilletsCount)
         {
             if (billetStock.Pick(inputBilletsCount, new WoodTypedItemPickArgs(WoodType.ALL, true)).success)
             {
@@ -494,7 +494,7 @@ public class CoalProcessController : MonoBehaviour, IProcessController
         float segment = currentHeatingSpeed * Time.deltaTime / heatingTime;
         currentTemperature = Mathf.Clamp(currentTemperature + segment, mMTemperature.x, mMTemperature.y);
 
-        heatingProgress = Mathf.Clamp01(currentTemperature / (mMTemperature.y - mMTemperature.x));
+        heatingProgress = Mathf.Clamp01((currentTemperature - mMTemperature.x) / (mMTemperature.y - mMTemperature.x));
 
         temperatureProgressBar.SetValue(heatingProgress);
         temperatureText.text = currentTemperature.ToString("F0") + "°C";
@@ -653,8 +653,9 @@ public class CoalProcessController : MonoBehaviour, IProcessController
         GameCanvas.instance.content.startProcessButton.ShowButton(false);
 
         // The light eases to 65% of its range over 1.5 s. Each step moves lightSinShift, which
-        // sets the phase of the loop that follows.
-        DOTween.To(() => furnaceLight.intensity, x =>
+        // sets the phase of the loop that follows. Both are held in endlessLightTween, so killing
+        // it stops whichever is running.
+        endlessLightTween = DOTween.To(() => furnaceLight.intensity, x =>
         {
             furnaceLight.intensity = x;
             lightSinShift = Time.time + 1.5f;
@@ -706,8 +707,8 @@ public class CoalProcessController : MonoBehaviour, IProcessController
             preloadPositions[i].ApplyTo(ref units[i]);
         }
 
-        // The endless loop has to be killed first. Otherwise its setter would keep overriding the
-        // fade to 0.
+        // The endless loop (or the ease that starts it) has to be killed first. Otherwise its
+        // setter would keep overriding the fade to 0.
         endlessLightTween.Kill();
         DOTween.To(() => furnaceLight.intensity, x => furnaceLight.intensity = x, 0, 1.5f).OnComplete(
             () =>
@@ -731,9 +732,11 @@ public class CoalProcessController : MonoBehaviour, IProcessController
 
     /// <summary>
     /// The bars were moved under the canvas, so they are not destroyed along with this object.
+    /// The light loop would outlive it too.
     /// </summary>
     private void OnDestroy()
     {
+        endlessLightTween.Kill();
         GameCanvas.instance.content.startProcessButton.ShowButton(true, true);
         Destroy(billetsProgressBarRoot);
         Destroy(temperatureProgressBarRoot);

@@ -110,6 +110,7 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
     private float bladesSpeedSmoothDamp;
 
     private Vector3 debarkingMaskPlaneStartPos;
+    private Tween rewindTween;
     
     private void Awake()
     {
@@ -139,6 +140,10 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
 
     private void StartProcessInternal()
     {
+        // A rewind still running from a suspension ends now, so it puts the mask plane back and
+        // removes the old log before the new one comes.
+        rewindTween.Kill(true);
+
         // Starting as already hit and entered means leaving the zone at angle 0 resets the flags
         // rather than counting as a miss.
         alreadyHited = true;
@@ -250,7 +255,7 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
 
             var scaleTweener = ringRootRect.DOScale(new Vector3(0f, 0f, 0f), 0.3f).SetEase(Ease.InBack);
             // Takes 3 s per unit of progress, so a full path of 1 rewinds in 3 s.
-            DOTween.To(() => progress, x => progress = x, 0, 3 * progress).OnComplete(() =>
+            rewindTween = DOTween.To(() => progress, x => progress = x, 0, 3 * progress).OnComplete(() =>
             {
                 debarkingMaskPlane.transform.SetParent(null);
                 debarkingMaskPlane.transform.position = debarkingMaskPlaneStartPos;
@@ -288,7 +293,11 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
                 if (startedReturning)
                 {
                     startedReturning = false;
-                    OnReturn();
+                    // A suspended process spawns no log; its next pick comes with the next start.
+                    if (processState == ProcessState.running)
+                    {
+                        OnReturn();
+                    }
                 }
             }
             else
@@ -302,9 +311,9 @@ public class DebarkingProcess : MonoBehaviour, IProcessController
         }
         else
         {
-            // The log advances only from half speed upward; with 5 stages that takes three net
-            // successful hits from 0 (0.2 and 0.4 are too low).
-            if (speedGainProgress >= 0.5f)
+            // The log advances only from half speed upward, and only while running; with 5 stages
+            // that takes three net successful hits from 0 (0.2 and 0.4 are too low).
+            if (processState == ProcessState.running && speedGainProgress >= 0.5f)
             {
                 // (2s)²/2 gives 0.5 at s = 0.5 and 2 at s = 1.
                 float multiplier = Mathf.Pow(speedGainProgress * 2, 2) / 2;

@@ -24,6 +24,7 @@ public class LogStreamController : MonoBehaviour
 
     private System.Action<BranchedLog> cachedOnLogReceiveEvent;
     private BranchedLog cachedGeneratedLog;
+    private Coroutine deliveryCoroutine;
 
     public AnimationClip logDeliverClip;
 
@@ -43,9 +44,13 @@ public class LogStreamController : MonoBehaviour
 
     public void SuspendProcess()
     {
-        // Clearing the callback means a delivery still pending never reaches the requester after
-        // suspension.
+        // Stopping the pending delivery means it never reaches the requester, nor a later request,
+        // after suspension.
         cachedOnLogReceiveEvent = null;
+        if (deliveryCoroutine != null)
+        {
+            CoroutineManager.instance.Stop(deliveryCoroutine);
+        }
         mechanicClawAnimator.CrossFade("idle", 0.2f);
         logStreamState = LogStreamState.none;
     }
@@ -85,9 +90,9 @@ public class LogStreamController : MonoBehaviour
         IgnoreLogColliders(cachedGeneratedLog.mainLogColliders);
         mechanicClawAnimator.Play("deliver-log");
 
-        // The callback fires after twice the deliver clip length, so a 1.5 s clip gives 3 s. It is
-        // read when it fires, so a later SuspendProcess can cancel it.
-        CoroutineManager.instance.RunAction(() =>
+        // The callback fires after twice the deliver clip length, so a 1.5 s clip gives 3 s. A
+        // later SuspendProcess stops it.
+        deliveryCoroutine = CoroutineManager.instance.RunAction(() =>
         {
             logStreamState = LogStreamState.returning;
             mechanicClawAnimator.Play("return-log");

@@ -56,6 +56,7 @@ public class SawProcessController : MonoBehaviour, IProcessController
 
     private List<LogItem> stockPickResult;
     private List<GameObject> logPiecesList;
+    private Tween logTween;
     #region UnityMethods
 
     /// <summary>
@@ -236,8 +237,9 @@ public class SawProcessController : MonoBehaviour, IProcessController
             processState = ProcessState.blocked;
 
             // Actions queued through RunAction here, such as the cut finish and the next-log
-            // request, use currentSawLog, which is destroyed below.
+            // request, and the slide-in or snap tween use currentSawLog, which is destroyed below.
             CoroutineManager.instance.StopAll();
+            logTween.Kill();
 
             if (currentSawLog != null)
             {
@@ -289,7 +291,7 @@ public class SawProcessController : MonoBehaviour, IProcessController
         currentSawLog.transform.position = stream.spawnAnchor.position + offset + ms.targetDir * currentPos;
 
         // Input stays blocked until the slide-in ends; OnComplete sets state to none.
-        DOTween.To(() => offset, x =>
+        logTween = DOTween.To(() => offset, x =>
         {
             offset = x;
             currentSawLog.transform.position = stream.spawnAnchor.position + x + ms.targetDir * currentPos;
@@ -371,7 +373,7 @@ public class SawProcessController : MonoBehaviour, IProcessController
             state = SawProcessState.cutting;
 
             // Moves the log exactly onto 0 over 0.25 before the saw animation plays.
-            DOTween.To(() => currentPos, x => 
+            logTween = DOTween.To(() => currentPos, x => 
             {
                 currentPos = x;
                 position = stream.spawnAnchor.position + offset + ms.targetDir * x;

@@ -311,8 +311,7 @@ public class WoodTypedStock<T> : IItemStock where T : WoodTypedItem, new()
                             }
 
                             int rI = Random.Range(0, l.Count);
-                            resultItems.Add(WoodTypedItem.GetObject<T>(typedStocks[l[rI]].woodType,
-                                typedStocks[l[rI]].amount));
+                            resultItems.Add(WoodTypedItem.GetObject<T>(typedStocks[l[rI]].woodType, 1));
                             typedStocks[l[rI]].amount--;
                         }
                         SendChangedEvent(capacity, capacity - amount);

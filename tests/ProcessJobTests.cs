@@ -77,10 +77,11 @@ public class ProcessJobTests
 
     public class Sawing
     {
+        const string Cut = "swipe 200 600 380 600 10\n";
+
         [Fact]
         public void DragToCutPoint_MissChangesNothing_CutsGive1_LastGives2AndExp_NextLogComes()
         {
-            const string Cut = "swipe 200 600 380 600 10\n";
             HostRun run = HostRun.Run(ProcessSceneRoute.To(ProcessType.CUT_LOG) +
                 "console putitem LOG OAK 2\ntap StartButton\nwait 1.5\nshow\n" +
                 // 60 px leaves the log a third of a segment short of the cut point.
@@ -108,6 +109,18 @@ public class ProcessJobTests
             // Four cuts of the first log and one of the next.
             Assert.Equal(5, run.Count("Success"));
         }
+
+        [Fact]
+        public void StopInTheSnapsLastFrame_NoTweenOrCutTouchesTheGoneLog()
+        {
+            // The snap to the cut point lasts 0.25 s; Stop comes as it ends.
+            HostRun run = HostRun.Run(ProcessSceneRoute.To(ProcessType.CUT_LOG, stop: true) +
+                "console putitem LOG OAK 1\ntap StartButton\nwait 2.5\n" + Cut + "wait 0.2\ntap SuspendButton\nwait 4\nshow\n");
+            NoFailedCommand(run);
+            Assert.DoesNotContain("has been destroyed", run.Output);
+            Assert.Equal(0, run.Show().Stock("SHORT_LOG"));
+            Assert.Equal("Start", run.Show().Text("StartButton/Label"));
+        }
     }
 
     public class Chopping
@@ -117,20 +130,28 @@ public class ProcessJobTests
         {
             // Each swipe turns the log (180 px a 45° step) and releases the axe; after a split the
             // next group to work on is tapped (its billet's screen point).
-            string[] steps =
+            Func<string[], string> split = steps =>
             {
-                "400 300 310 300", "236 573", "540 300 180 300", "236 573", "450 300 270 300", "360 707",
-                "180 300 540 300", "236 573", "450 300 270 300", "520 635", "270 300 450 300", "520 635"
+                string commands = "";
+                for (int i = 0; i < steps.Length; i += 2)
+                    commands += "swipe " + steps[i] + " 10\nwait 1\ndown " + steps[i + 1] + "\nup " + steps[i + 1] + "\n";
+                return commands;
             };
-            string split = "";
-            for (int i = 0; i < steps.Length; i += 2)
-                split += "swipe " + steps[i] + " 10\nwait 1\ndown " + steps[i + 1] + "\nup " + steps[i + 1] + "\n";
+            // The second log's first split takes billets 2..5 out of the middle of the ring, so the
+            // leftover group wraps past the last billet.
             HostRun run = HostRun.Run(ProcessSceneRoute.To(ProcessType.CUT_SHORT_LOG) +
                 "console putitem SHORT_LOG OAK 1\ntap StartButton\nwait 0.5\nshow\n" +
-                split + "show\n" +
-                "swipe 270 300 450 300 10\nwait 2\nshow\n");
+                split(new[] {
+                    "400 300 310 300", "236 573", "540 300 180 300", "236 573", "450 300 270 300", "360 707",
+                    "180 300 540 300", "236 573", "450 300 270 300", "520 635", "270 300 450 300", "520 635" }) + "show\n" +
+                "swipe 270 300 450 300 10\nwait 2\nshow\n" +
+                "console putitem SHORT_LOG OAK 1\ntap StartButton\nwait 0.5\n" +
+                split(new[] {
+                    "180 300 450 300", "520 635", "270 300 450 300", "520 635", "270 300 450 300", "520 635",
+                    "270 300 450 300", "200 635", "450 300 270 300", "236 573", "450 300 270 300", "236 573" }) +
+                "swipe 450 300 270 300 10\nwait 2\nshow\n");
             List<ShowBlock> s = run.Shows();
-            Assert.Equal(3, s.Count);
+            Assert.Equal(4, s.Count);
             NoFailedCommand(run);
 
             Assert.Equal(0, s[0].Stock("SHORT_LOG"));
@@ -143,18 +164,22 @@ public class ProcessJobTests
             Assert.Equal(50, s[2].Exp);
             // No short log left: the process suspended.
             Assert.Equal("Start", s[2].Text("StartButton/Label"));
+            // The second log splits through in the same seven cuts.
+            Assert.Equal(16, s[3].Stock("BILLET", "OAK"));
+            Assert.Equal(60, s[3].Exp);
         }
     }
 
     public class Debarking
     {
+        // The ring point laps in 2 s and is in the zone at each lap's end; a down/up and 1.967 s
+        // is one lap. Each hit adds a fifth of the speed; the log moves from three fifths on.
+        const string Hit = "down 360 390\nup 360 390\n";
+        const string Lap = Hit + "wait 1.967\n";
+
         [Fact]
         public void ReleasesInRhythmSpeedUp_MissSlows_LogMovesAlongHandles_SwipePushes_DebarkedLogStocked()
         {
-            // The ring point laps in 2 s and is in the zone at each lap's end; a down/up and 1.967 s
-            // is one lap. Each hit adds a fifth of the speed; the log moves from three fifths on.
-            const string Hit = "down 360 390\nup 360 390\n";
-            const string Lap = Hit + "wait 1.967\n";
             const string Where = "where Handle0\nwhere Handle1\n";
             HostRun run = HostRun.Run(ProcessSceneRoute.To(ProcessType.DEBARKING) +
                 "console putitem LOG OAK 1\ntap StartButton\n" + Where + "wait 1.967\n" +
@@ -185,6 +210,27 @@ public class ProcessJobTests
             Assert.Equal(1, s[1].Stock("DEBARKED_LOG", "OAK"));
             Assert.Equal(112, s[1].Exp);
         }
+
+        [Fact]
+        public void StopWhileTheLogMoves_ItWindsBackAndStays_StartDuringTheWindBackBringsTheNextToTheStart()
+        {
+            // Four hits: the log is well on its way.
+            const string Moving = "wait 1.967\n" + Lap + Lap + Lap + Hit;
+            HostRun run = HostRun.Run(ProcessSceneRoute.To(ProcessType.DEBARKING, stop: true) +
+                "console putitem LOG OAK 3\ntap StartButton\nwhere Handle0\n" + Moving + "tap SuspendButton\nwait 6\nwhere Handle0\nshow\n" +
+                "tap StartButton\n" + Moving + "tap SuspendButton\nwait 0.3\ntap StartButton\nwhere Handle0\nwait 0.5\nshow\n");
+            List<ShowBlock> s = run.Shows();
+            NoFailedCommand(run);
+            List<float> h0 = WhereX(run, "Handle0");
+            Assert.Equal(3, h0.Count);
+            // After Stop the log winds back to the start and stays there.
+            Assert.Equal(h0[0], h0[1]);
+            Assert.Equal(0, s[0].Stock("DEBARKED_LOG"));
+            Assert.Equal("Start", s[0].Text("StartButton/Label"));
+            // A Start while the log still winds back ends the wind-back: the next log starts there.
+            Assert.Equal(h0[0], h0[2]);
+            Assert.Null(s[1].Text("StartButton/Label"));
+        }
     }
 
     public class Furnace
@@ -194,7 +240,7 @@ public class ProcessJobTests
         {
             const string Tap = "down 360 900\nup 360 900\nwait 0.3\n";
             HostRun first = HostRun.Run(ProcessSceneRoute.To(ProcessType.FURNACE_COAL) +
-                "console putitem BILLET OAK 40\ntap StartButton\nwait 0.5\nshow\n" +
+                "console putitem BILLET OAK 35\ntap StartButton\nwait 0.5\nshow\n" +
                 Tap + Tap + Tap + Tap + "wait 2\nshow\n" +
                 Tap + Tap + Tap + "wait 2\nshow\n", keep: true);
             // The burn lasts 5 s of wall-clock time; the game is closed for part of it.
@@ -207,8 +253,8 @@ public class ProcessJobTests
             NoFailedCommand(first);
             NoFailedCommand(second);
 
-            // 35 of the 40 billets go to the furnace.
-            Assert.Equal(5, a[0].Stock("BILLET"));
+            // Exactly the 35 billets the furnace takes are enough to start it.
+            Assert.Equal(0, a[0].Stock("BILLET"));
             Assert.Equal("0/35", a[0].Text("BilletsCountText"));
             Assert.NotNull(a[1].Text("TemperatureText"));
             Assert.StartsWith("00m 0", a[2].Text("CombustionTimeLeftText"));

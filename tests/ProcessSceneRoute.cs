@@ -4,14 +4,18 @@ using System.Collections.Generic;
 /// Host commands that take a game from the branch scene to another process's scene the way a player
 /// does: level up, hold the coins and components, open the process tree, select the node, unlock it,
 /// go. The needs are host/GameTreeData.cs's (BuildProcesses and the skill levels' exp ends).
+/// With stop, the tutorial's first stage (Start, a branch cut) is played first, so the first
+/// level-up gives Stop back and it works in the process scene as well.
 /// </summary>
 public static class ProcessSceneRoute
 {
     static readonly int[] LevelEndExp = { 10, 40, 100, 200 };
 
-    public static string To(ProcessType type, bool unlock = true)
+    public static string To(ProcessType type, bool unlock = true, bool stop = false)
     {
         List<string> c = new List<string>();
+        if (stop)
+            c.Add(BranchSwipes.StartAndSwipe(3).TrimEnd('\n'));
         if (unlock)
         {
             switch (type)
@@ -30,6 +34,8 @@ public static class ProcessSceneRoute
                     break;
             }
         }
+        if (stop)
+            c.Add("tap SuspendButton\nwait 0.6");
         c.Add("wait 0.2");
         c.Add("tap SwitchButton");
         c.Add("wait 0.4");

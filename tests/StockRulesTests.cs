@@ -69,9 +69,10 @@ public class StockRulesTests
         Assert.Equal(new[] { 0, 0, 0, 2, 1 }, Stocks.Amounts(s));
         Assert.True(s.Pick(3, Strict(WoodType.ALL), out items).success);
         Assert.Equal(new[] { "MAPLE 2", "HEVEA 1" }, items.Select(i => i.woodType + " " + i.amount));
-        s = Stocks.Wood<LogItem>(ItemType.LOG, 72, 0, 0, 1, 0, 0);
-        Assert.True(s.Pick(1, Strict(WoodType.RANDOM), out items).success);
-        Assert.Equal(WoodType.PINE, items.Single().woodType);
+        // RANDOM hands out one piece per unit taken.
+        s = Stocks.Wood<LogItem>(ItemType.LOG, 72, 0, 0, 2, 0, 0);
+        Assert.True(s.Pick(2, Strict(WoodType.RANDOM), out items).success);
+        Assert.Equal(new[] { "PINE 1", "PINE 1" }, items.Select(i => i.woodType + " " + i.amount));
         Assert.Equal(0, s.GetAmount(null));
     }
 
