@@ -158,4 +158,13 @@ public class ProductionStreamRuleTests
         ShowBlock again = run.Show(2);
         Assert.Equal((10, 50, 300), (again.Stock("BRANCHED_LOG"), again.Stock("LOG"), again.Stock("BRANCH")));
     }
+
+    [Fact]
+    public void APickFromAnIdleStreamsOutput_WithItsInputEmpty_LeavesItIdle()
+    {
+        // The first branched log comes after 3 s; before that a craft takes a log, the cutting's output.
+        HostRun run = HostRun.Run("console putitem LOG OAK 1\ntap NavCraft\nwait 0.6\ntap CraftItemSHORT_LOG\ntap CraftButton\nwait 0.5\nshow");
+        Assert.DoesNotContain("Exception", run.Output);
+        Assert.Equal((0, 0, 2), (run.Show().Stock("BRANCHED_LOG"), run.Show().Stock("LOG"), run.Show().Stock("SHORT_LOG")));
+    }
 }
